@@ -47,7 +47,7 @@ namespace PyroManic
             // The background is stretched to the whole viewport rather than drawn at its own size.
             Rectangle fullScreen                    = new Rectangle(0, 0, viewport.Width, viewport.Height);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(bg, fullScreen, Color.White);
             spriteBatch.End();
         }

@@ -9,6 +9,12 @@ using XNVision;
 
 namespace PyroManic
 {
+    internal delegate void BarrierTouchedDelegate();
+
+    internal delegate void BarrierHitDelegate();
+
+    internal delegate void WrongMoveDelegate();
+
     /// <summary>
     /// Owns every column through static lists, so Initialise must run before any column is built:
     /// the constructor loads from the shared content manager and adds itself to those lists.
@@ -167,7 +173,7 @@ namespace PyroManic
             collisionArrow = new XNAnimatedSprite();
             collisionArrow.AddAnimation(new XNAnimation(
                 content.Load<Texture2D>("Sprites/CollisionArrow"),
-                new Vector2(96, 200), "Idle", 0.05f, XNAnimationDirection.Forwards,
+                new Vector2(96, 200), "Idle", 0.05f, XNAnimationDirection.RIGHT,
                 true));
             collisionArrow.SetAnimation(0);
             collisionArrow.Play();
@@ -268,7 +274,7 @@ namespace PyroManic
         /// <param name="special">An optional special projectile.</param>
         /// <returns>The string that was added.</returns>
         public ProjectileString AddNewProjectileString(ProjectileType type,
-            int amount, ProjectileType? special)
+            int amount, ProjectileType? special = null)
         {
             Vector2 fireFrom;
             // A string fired while another is still entering is stacked on top of the highest
@@ -304,7 +310,7 @@ namespace PyroManic
         /// <param name="special">An optional special projectile.</param>
         /// <returns>The string that was added.</returns>
         public ProjectileString AddNewProjectileString(int amount, int complexity,
-            ProjectileType? special)
+            ProjectileType? special = null)
         {
             Vector2 fireFrom;
             // Same placement rule as the other overload.
@@ -436,7 +442,7 @@ namespace PyroManic
             // was a successful shot, so nudge all projectiles to signal that
             // the colun is destroying a projectile
 
-            if (projectile.Type == PlayerProjectileType.Beam ||
+            if (projectile.Type == PlayerProjectileType.Flame ||
                 projectile.Type == PlayerProjectileType.GiggaBeam)
             {
                 // Every shot in range changes the string speeds, correct or not. A beam subtracts
@@ -484,7 +490,7 @@ namespace PyroManic
                         player.AddToScore(p.ScoreValue, true);
                         player.Streak++;
                         AddFloatingText("+" + p.ScoreValue, p.Position, 0,
-                            new Vector2(.3f), Color.White, XNTextAlignment.Center);
+                            new Vector2(.3f), Color.White, XNTextAlignment.Centered);
                     }
 
                     // Play right sound
@@ -507,7 +513,7 @@ namespace PyroManic
                         player.AddToScore(p.ScoreValue, true);
                         player.Streak++;
                         AddFloatingText("+" + p.ScoreValue, p.Position, 0,
-                            new Vector2(.3f), Color.White, XNTextAlignment.Center);
+                            new Vector2(.3f), Color.White, XNTextAlignment.Centered);
                     }
                     rightSound.Play(1, -0.1f, 0);
                     // Remove projectile
@@ -545,7 +551,7 @@ namespace PyroManic
                             player.AddToScore(p.ScoreValue, true);
                             player.Streak++;
                             AddFloatingText("+" + p.ScoreValue, p.Position, 0,
-                                new Vector2(.3f), Color.White, XNTextAlignment.Center);
+                                new Vector2(.3f), Color.White, XNTextAlignment.Centered);
                         }
 
                         rightSound.Play(1, 0, 0);
@@ -587,14 +593,14 @@ namespace PyroManic
                                 // Give the player a second chance!
                                 AddFloatingText("oops!", p.Position, 0,
                                     new Vector2(.3f), Color.Red, 
-                                    XNTextAlignment.Center);
+                                    XNTextAlignment.Centered);
                                 p.SecondChance = false;
                                 return;
                             }
                             else
                             {
                                 AddFloatingText("wrong!", p.Position, 0,
-                                    new Vector2(.3f), Color.Red, XNTextAlignment.Center);
+                                    new Vector2(.3f), Color.Red, XNTextAlignment.Centered);
                             }
 
                             wrongSound.Play(1, -1, 0);
@@ -770,7 +776,7 @@ namespace PyroManic
                         player.AddToScore(p.ScoreValue, true);
                         player.Streak++;
                         AddFloatingText("+" + p.ScoreValue, p.Position, 0,
-                            new Vector2(.3f), Color.White, XNTextAlignment.Center);
+                            new Vector2(.3f), Color.White, XNTextAlignment.Centered);
                     }
                     CreateExplosion(p.Position, p.Type, true);
                 }
@@ -1152,48 +1158,48 @@ namespace PyroManic
                         case ProjectileType.Bomb:
                             collectSound.Play();
                             AddFloatingText("BOMB!!", p.Position, 0, new Vector2(1f),
-                                Color.White, XNTextAlignment.Center);
+                                Color.White, XNTextAlignment.Centered);
                             CreateExplosion(p.Position, p.Type, true);
                             ActivateBomb(p.Position);
                             break;
                         case ProjectileType.ColourChange:
                             collectSound.Play();
                             AddFloatingText("SWITCH!!", p.Position, 0, new Vector2(1f),
-                                Color.White, XNTextAlignment.Center);
+                                Color.White, XNTextAlignment.Centered);
                             CreateExplosion(p.Position, p.Type, true);
                             ActivateColourChange();
                             break;
                         case ProjectileType.GiggaBeam:
                             collectSound.Play();
                             AddFloatingText("GIGGA BEAM!!", p.Position, 0, new Vector2(1f),
-                                Color.White, XNTextAlignment.Center);
+                                Color.White, XNTextAlignment.Centered);
                             CreateExplosion(p.Position, p.Type, true);
                             player.GiggaBeamBar.Energy = 100;
                             break;
                         case ProjectileType.Multiply:
                             collectSound.Play();
                             AddFloatingText("MULTIPLIER!!", p.Position, 0, new Vector2(1f),
-                                Color.White, XNTextAlignment.Center);
+                                Color.White, XNTextAlignment.Centered);
                             CreateExplosion(p.Position, p.Type, true);
                             ActivateMultiplier();
                             break;
                         case ProjectileType.Time:
                             collectSound.Play();
                             AddFloatingText("SLOW TIME!!", p.Position, 0, new Vector2(1f),
-                                Color.White, XNTextAlignment.Center);
+                                Color.White, XNTextAlignment.Centered);
                             CreateExplosion(p.Position, p.Type, true);
                             ActivateSlowTime();
                             break;
                         case ProjectileType.Token:
                             rightSound.Play(1, 0.25f, 0);
                             AddFloatingText("BIG POINTS!!", p.Position, 0, new Vector2(1.5f),
-                                Color.Gold, XNTextAlignment.Center);
+                                Color.Gold, XNTextAlignment.Centered);
                             CreateExplosion(p.Position, p.Type, true);
                             break;
                         default:
                             rightSound.Play(1, 0.25f, 0);
                             AddFloatingText("+" + p.ScoreValue, p.Position, 0, new Vector2(1f),
-                                Color.White, XNTextAlignment.Center);
+                                Color.White, XNTextAlignment.Centered);
                             CreateExplosion(p.Position, p.Type, true);
                             // Plain score pickups skip the collected animation on the player.
                             addToCollected = false;

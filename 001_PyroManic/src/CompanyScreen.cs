@@ -106,7 +106,7 @@ namespace PyroManic
 
             // The clamp range is 0 to 0, so the background is always drawn black.
             var colour = (byte) MathHelper.Clamp(alpha, 0, 0);
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             spriteBatch.Draw(background, backgroundRectangle, new Color(colour, colour, colour));
 

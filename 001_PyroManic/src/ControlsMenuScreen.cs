@@ -92,7 +92,7 @@ namespace PyroManic
             ScreenManager.FadeBackBufferToBlack((int)(TransitionAlpha / 1.3f));
             base.Draw(gameTime);
             SpriteBatch batch = this.ScreenManager.SpriteBatch;
-            batch.Begin();
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // The controls image is stretched over the whole viewport, not only the safe area, and
             // it fades in with the screen's transition.
             batch.Draw(this.texture, new Rectangle(0, 0, this.ScreenManager.GraphicsDevice.Viewport.Width, this.ScreenManager.GraphicsDevice.Viewport.Height), new Color(Color.White, TransitionAlpha));

@@ -41,7 +41,7 @@ namespace PyroManic
 
             // Every line hangs off the viewport's right side at a shared x of width - 375.
             // Headings are orange-red and every line fades with TransitionAlpha.
-            batch.Begin();
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Created by...
             batch.DrawString(ScreenManager.Font1, "- Created By -", new Vector2(viewport.Width - 375, viewport.TitleSafeArea.Top + 125), new Color(Color.OrangeRed, TransitionAlpha), 0, new Vector2(0), new Vector2(0.7f, 1), SpriteEffects.None, 0);

@@ -94,7 +94,7 @@ namespace PyroManic
         {
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;           
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             if(ScreenState == XNScreenState.Active)
             {
                 ready.Draw(spriteBatch);

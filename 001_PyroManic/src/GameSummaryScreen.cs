@@ -187,7 +187,7 @@ namespace PyroManic {
                     medalBox.Position.Y - (medalBox.Height / 2) - 10),
                 new Vector2(0.5f), Color.Orange, XNTextAlignment.Left);
             noMedalText = new XNText("No Medal Awarded", medalBox.Position,
-                new Vector2(0.8f), Color.White, XNTextAlignment.Centre);
+                new Vector2(0.8f), Color.White, XNTextAlignment.Centered);
 
             // Create the particle system.
             particles = new ParticleMedal(content.Load<Texture2D>
@@ -473,7 +473,7 @@ namespace PyroManic {
             SpriteBatch batch = ScreenManager.SpriteBatch;
             byte fade = TransitionAlpha;
 
-            batch.Begin();
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             jugglePlaque.Draw(batch);
             pyroPlaque.Draw(batch);

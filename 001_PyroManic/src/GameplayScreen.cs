@@ -45,7 +45,8 @@ namespace PyroManic
         Rectangle hudSafeArea;
 
         ShockwaveEffect shockwaveEffect;
-        ResolveTexture2D resolveTexture;
+        Texture2D resolveTexture;
+        Color[] resolveData;
 
         XNText score;
         XNText streak;
@@ -101,12 +102,13 @@ namespace PyroManic
             int resolveHeight = this.ScreenManager.GraphicsDevice.Viewport.Height;
 
             // Create the texture to which we will resolve the back buffer
-            resolveTexture = new ResolveTexture2D(
+            resolveTexture = new Texture2D(
                 this.ScreenManager.GraphicsDevice,
                 resolveWidth,
                 resolveHeight,
-                1, // don't create a mipmap
+                false, // don't create a mipmap
                 SurfaceFormat.Color);
+            resolveData = new Color[resolveWidth * resolveHeight];
             
         }
 
@@ -127,17 +129,17 @@ namespace PyroManic
             // one more subscription.
             MedalBar.MedalUp += new MedalUpDelegate(OnMedalUp);
             player = new Player(ControllingPlayer.Value, content, barrier, giggaBeamBar, medalBar);
-            score           = new XNText(ScreenManager.Font2, "", barrier.Sprite.Position, 0f, new Vector2(1.5f, 1.5f), new Color(Color.OrangeRed, (byte)100), XNTextAlignment.Middle);
-            streak          = new XNText(ScreenManager.Font2, "", new Vector2(Width / 2, Height / 2 - 100), 0f, new Vector2(4f), new Color(1f, 1f, 1f, 0.2f), XNTextAlignment.Middle);
-            multiplier      = new XNText(ScreenManager.Font2, "x", new Vector2(Width / 2, Height / 3 - 50), 0f, new Vector2(2f), new Color(Color.OrangeRed, 0.3f), XNTextAlignment.Middle);
+            score           = new XNText(ScreenManager.Font2, "", barrier.Sprite.Position, 0f, new Vector2(1.5f, 1.5f), new Color(Color.OrangeRed, (byte)100), XNTextAlignment.Centered);
+            streak          = new XNText(ScreenManager.Font2, "", new Vector2(Width / 2, Height / 2 - 100), 0f, new Vector2(4f), new Color(1f, 1f, 1f, 0.2f), XNTextAlignment.Centered);
+            multiplier      = new XNText(ScreenManager.Font2, "x", new Vector2(Width / 2, Height / 3 - 50), 0f, new Vector2(2f), new Color(Color.OrangeRed, 0.3f), XNTextAlignment.Centered);
             scorePadlock    = new XNAnimatedSprite();
-            scorePadlock.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Padlock"), new Vector2(128, 128), "Idle", 0.1f, XNAnimationDirection.Left, true));
+            scorePadlock.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Padlock"), new Vector2(128, 128), "Idle", 0.1f, XNAnimationDirection.RIGHT, true));
             scorePadlock.SetAnimation(0);
             scorePadlock.Play();
             scorePadlock.Scale = new Vector2(0.5f);
             scorePadlock.Colour = new Color(1f,1f,1f,0.3f);
             streakPadlock    = new XNAnimatedSprite();
-            streakPadlock.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Padlock"), new Vector2(128, 128), "Idle", 0.1f, XNAnimationDirection.Left, true));
+            streakPadlock.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Padlock"), new Vector2(128, 128), "Idle", 0.1f, XNAnimationDirection.RIGHT, true));
             streakPadlock.SetAnimation(0);
             streakPadlock.Play();
             streakPadlock.Colour = new Color(1f,1f,1f,0.3f);
@@ -268,7 +270,7 @@ namespace PyroManic
                         waitDuration -= gameTime.ElapsedGameTime;
 
                         if (waitDuration.TotalSeconds <= 0)
-                            ScreenManager.AddScreen(new GameOverScreen(player), ControllingPlayer);
+                            ScreenManager.AddScreen(new GameSummaryScreen(player), ControllingPlayer);
                         break;
                 }
 
@@ -291,9 +293,8 @@ namespace PyroManic
         public override void HandleInput(XNInput input)
         {
             GamePadState gamePad = input.CurrentGamePadStates[(int)ControllingPlayer.Value];
-            // The previous connection state is read for pad index 0 while the current state uses
-            // the controlling player's index.
-            bool gamePadDisconnected = !gamePad.IsConnected && input.GamePadWasConnected[0];
+            // A pad that was connected and is no longer pauses the game.
+            bool gamePadDisconnected = !gamePad.IsConnected && input.GamePadWasConnected[(int)ControllingPlayer.Value];
             if (input.IsPauseGame(ControllingPlayer) || gamePadDisconnected)
             {
                 ScreenManager.AddScreen(new PauseMenuScreen(), ControllingPlayer);
@@ -379,7 +380,7 @@ namespace PyroManic
             if (shakeBG)
                 bgShake = Matrix.CreateTranslation(new Vector3((float)(XNMath.Random.NextDouble() * shakeBGAmount * 2 - shakeBGAmount), (float)(XNMath.Random.NextDouble() * shakeBGAmount * 2 - shakeBGAmount), 0));
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, bgShake);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, bgShake);
             
             if (player.Streak > 0)
             {
@@ -440,7 +441,8 @@ namespace PyroManic
                 ScreenManager.FadeBackBufferToBlack(255 - TransitionAlpha);
 
             // Resolve the scene into a texture
-            ScreenManager.GraphicsDevice.ResolveBackBuffer(resolveTexture);
+            ScreenManager.GraphicsDevice.GetBackBufferData(resolveData);
+            resolveTexture.SetData(resolveData);
             
             //Draw the shockwave effect
             shockwaveEffect.Draw(resolveTexture, spriteBatch);
@@ -449,7 +451,7 @@ namespace PyroManic
             if (shakeFG)
                 fgShake = Matrix.CreateTranslation(new Vector3((float)(XNMath.Random.NextDouble() * shakeFGAmount * 2 - shakeFGAmount), (float)(XNMath.Random.NextDouble() * shakeFGAmount * 2 - shakeFGAmount), 0));
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, fgShake);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, null, fgShake);
 
             if (medalUpActive)
             {

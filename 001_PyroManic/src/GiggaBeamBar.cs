@@ -67,7 +67,7 @@ namespace PyroManic
         private void LoadContent()
         {
             this.bar = new XNAnimatedSprite();
-            this.bar.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/EnergyBar/EnergyBar"), new Vector2(110, 500), "Idle", 0.05f, XNAnimationDirection.Forwards, true));
+            this.bar.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/EnergyBar/EnergyBar"), new Vector2(110, 500), "Idle", 0.05f, XNAnimationDirection.RIGHT, true));
             this.bar.SetAnimation((int)BombBarAnimation.IDLE);
             this.bar.Play();
             // The needle sits 200 pixels below the bar's origin. The Position setter repeats this
@@ -81,8 +81,8 @@ namespace PyroManic
             this.energy = new XNAnimatedSprite();
             // The idle and full energy animations have the same 100x334 frame, because the Energy
             // setter crops both using those dimensions.
-            this.energy.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/EnergyBar/Energy"), new Vector2(100, 334), "Idle", 0.05f, XNAnimationDirection.Forwards, true));
-            this.energy.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/EnergyBar/EnergyFull"), new Vector2(100, 334), "Idle", 0.05f, XNAnimationDirection.Forwards, true));
+            this.energy.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/EnergyBar/Energy"), new Vector2(100, 334), "Idle", 0.05f, XNAnimationDirection.RIGHT, true));
+            this.energy.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/EnergyBar/EnergyFull"), new Vector2(100, 334), "Idle", 0.05f, XNAnimationDirection.RIGHT, true));
             this.energy.SetAnimation((int)BombBarAnimation.IDLE);
             this.energy.Play();
             // Energy is set to zero here so that the initial crop and needle angle are applied.

@@ -55,13 +55,13 @@ namespace PyroManic
 
         public override void Initialise()
         {
-            tagTimeScore = new XNText("Tag                                 Survived     Score", new Vector2(ScreenManager.SafeArea.Left + 200, ScreenManager.SafeArea.Top + 105), new Vector2(0.8f), Color.OrangeRed, XNTextAlignment.LEFT);
-            back = new XNText("[B] Back", new Vector2(ScreenManager.SafeArea.Right - 400, ScreenManager.SafeArea.Bottom - 30), new Vector2(1f), Color.White, XNTextAlignment.LEFT);
-            type = new XNText("[X] Local", new Vector2(ScreenManager.SafeArea.Left + 200, ScreenManager.SafeArea.Bottom - 30), new Vector2(1f), Color.White, XNTextAlignment.LEFT);
-            rank = new XNText("", new Vector2(0), new Vector2(1f), Color.OrangeRed, XNTextAlignment.LEFT);
-            tag = new XNText("", new Vector2(0), new Vector2(1f), Color.SteelBlue, XNTextAlignment.LEFT);
-            time = new XNText("", new Vector2(0), new Vector2(1f), Color.Orange, XNTextAlignment.LEFT);
-            score = new XNText("", new Vector2(0), new Vector2(1f), Color.White, XNTextAlignment.LEFT);
+            tagTimeScore = new XNText("Tag                                 Survived     Score", new Vector2(ScreenManager.SafeArea.Left + 200, ScreenManager.SafeArea.Top + 105), new Vector2(0.8f), Color.OrangeRed, XNTextAlignment.Left);
+            back = new XNText("[B] Back", new Vector2(ScreenManager.SafeArea.Right - 400, ScreenManager.SafeArea.Bottom - 30), new Vector2(1f), Color.White, XNTextAlignment.Left);
+            type = new XNText("[X] Local", new Vector2(ScreenManager.SafeArea.Left + 200, ScreenManager.SafeArea.Bottom - 30), new Vector2(1f), Color.White, XNTextAlignment.Left);
+            rank = new XNText("", new Vector2(0), new Vector2(1f), Color.OrangeRed, XNTextAlignment.Left);
+            tag = new XNText("", new Vector2(0), new Vector2(1f), Color.SteelBlue, XNTextAlignment.Left);
+            time = new XNText("", new Vector2(0), new Vector2(1f), Color.Orange, XNTextAlignment.Left);
+            score = new XNText("", new Vector2(0), new Vector2(1f), Color.White, XNTextAlignment.Left);
             
             for (int i = 0; i < 10; i++)
             {
@@ -103,14 +103,14 @@ namespace PyroManic
             highlight.Scale = new Vector2(230, 8);
 
             upArrow = new XNAnimatedSprite();
-            upArrow.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Pointer"), new Vector2(64, 50), "Idle", 0.05f, XNAnimationDirection.LEFTRIGHT, true));
+            upArrow.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Pointer"), new Vector2(64, 50), "Idle", 0.05f, XNAnimationDirection.RIGHT, true));
             upArrow.SetAnimation(0);
             upArrow.Play();
             upArrow.Position = new Vector2(ScreenManager.SafeArea.Right - 80, ScreenManager.SafeArea.Top + 175);
             upArrow.Scale = new Vector2(0.5f, 1f);
 
             downArrow = new XNAnimatedSprite();
-            downArrow.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Pointer"), new Vector2(64, 50), "Idle", 0.05f, XNAnimationDirection.LEFTRIGHT, true));
+            downArrow.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Pointer"), new Vector2(64, 50), "Idle", 0.05f, XNAnimationDirection.RIGHT, true));
             downArrow.SetAnimation(0);
             downArrow.Play();
             downArrow.Position = new Vector2(ScreenManager.SafeArea.Right - 80, ScreenManager.SafeArea.Bottom - 125);
@@ -288,19 +288,19 @@ namespace PyroManic
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             type.Text = (local == false ? "[X] Local" : "[X] Live");
-            type.Colour = new Color(255, 255, 255, TransitionAlpha);
+            type.Colour = new Color(255, 255, 255, (int)TransitionAlpha);
             type.Draw(spriteBatch);
 
-            back.Colour = new Color(255, 255, 255, TransitionAlpha);
+            back.Colour = new Color(255, 255, 255, (int)TransitionAlpha);
             back.Draw(spriteBatch);
 
             // Arrows turn transparent at the first and last page to show there is nothing further
             // to scroll to.
-            upArrow.Colour = scorePage != 0 ? new Color(255, 255, 255, TransitionAlpha) : Color.TransparentWhite;
-            downArrow.Colour = scorePage != 9 ? new Color(255, 255, 255, TransitionAlpha) : Color.TransparentWhite;
+            upArrow.Colour = scorePage != 0 ? new Color(255, 255, 255, (int)TransitionAlpha) : Color.Transparent;
+            downArrow.Colour = scorePage != 9 ? new Color(255, 255, 255, (int)TransitionAlpha) : Color.Transparent;
             upArrow.Draw(gameTime, spriteBatch);
             downArrow.Draw(gameTime, spriteBatch);
 

@@ -218,7 +218,7 @@ namespace PyroManic
             string copyright = "PyroManic - Solo copyright (C)2009 valvonia. All rights reserved.";
             // Immediate sorting means the draw order below sets the layering: cogs behind letters,
             // and sparks behind the R.
-            sb.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None, trans);
+            sb.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, null, null, null, null, trans);
             sb.Draw(bg, spriteRectangle, new Color(Color.White, TransitionAlpha));
             cogL.Colour = clr;
             cogL.Draw(sb);

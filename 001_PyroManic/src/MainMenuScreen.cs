@@ -157,7 +157,7 @@ namespace PyroManic
 
             SpriteBatch batch = ScreenManager.SpriteBatch;
 
-            batch.Begin();
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // The Buy prompt is drawn only in trial mode, while Quit is always drawn and fades
             // with the transition.

@@ -118,8 +118,8 @@ namespace PyroManic
         private void LoadContent()
         {
             this.bar = new XNAnimatedSprite();
-            this.bar.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/DropBar/DropBar_Idle"), new Vector2(100, 443), "Idle", 0.05f, XNAnimationDirection.Forwards, true));
-            this.bar.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/DropBar/DropBar"), new Vector2(100, 443), "Active", 0.05f, XNAnimationDirection.Forwards, true));
+            this.bar.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/DropBar/DropBar_Idle"), new Vector2(100, 443), "Idle", 0.05f, XNAnimationDirection.RIGHT, true));
+            this.bar.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/DropBar/DropBar"), new Vector2(100, 443), "Active", 0.05f, XNAnimationDirection.RIGHT, true));
             // The bar starts on its active animation and switches to idle only when level 10 is
             // reached.
             this.bar.SetAnimation((int)MedalBarAnimation.ACTIVE);

@@ -214,7 +214,7 @@ namespace PyroManic
             else if (ScreenState == XNScreenState.TransitionOff)
                 position.X -= transitionOffset * 128;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Draw each menu entry in turn.
             for (int i = 0; i < menuEntries.Count; i++)
@@ -235,7 +235,7 @@ namespace PyroManic
 
             // Draw the menu title.
             Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
-            Color titleColor = new Color(255, 255, 255, TransitionAlpha);
+            Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
             float titleScale = 1.25f;
 
             Vector2 titlePos = titlePosition;

@@ -63,13 +63,13 @@ namespace PyroManic
         public MessageBoxScreen(string message, bool okOnly)
         {
             this.message = new XNText(message,
-                new Vector2(0, 0), new Vector2(.8f), Color.White, XNTextAlignment.Center);
+                new Vector2(0, 0), new Vector2(.8f), Color.White, XNTextAlignment.Centered);
             // okOnly changes only the prompt text. HandleInput still raises Cancelled and closes
             // the box on a cancel press.
             string usageText = okOnly ? "[A] OK" : "[A] OK      [B] Cancel";
             this.usage = new XNText(usageText,
                 new Vector2(0, 0),
-                new Vector2(1), Color.White, XNTextAlignment.Center);
+                new Vector2(1), Color.White, XNTextAlignment.Centered);
 
             // Flag that there is no need for the game to transition
             // off when the message box exits.
@@ -144,10 +144,10 @@ namespace PyroManic
                                                           (int)textSize.X + 64, (int)textSize.Y + 32);
 
             // Fade the popup alpha during transitions.
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // Draw the message box text.
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // Only the two text items are drawn. The darkening of the screens beneath comes from
             // the fade call above.
             message.Draw(spriteBatch);

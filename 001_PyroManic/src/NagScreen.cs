@@ -155,7 +155,7 @@ namespace PyroManic {
 
             SpriteBatch batch = ScreenManager.SpriteBatch;
 
-            batch.Begin();
+            batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // The nag image is stretched to the whole viewport, not kept to the safe area.
             batch.Draw(texture, new Rectangle(0, 0,

@@ -37,7 +37,7 @@ namespace PyroManic
 
         private void LoadContent(ContentManager content)
         {
-            AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Track/Napalm"), new Vector2(128, 51), "Idle", 0.05f, XNAnimationDirection.Forward, true));
+            AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Track/Napalm"), new Vector2(128, 51), "Idle", 0.05f, XNAnimationDirection.RIGHT, true));
             SetAnimation(0);
 
             smoke = new ParticleExplosion(content.Load<Texture2D>("Particles/explosion"), 1);

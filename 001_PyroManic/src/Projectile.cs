@@ -53,7 +53,7 @@ namespace PyroManic
                 animationSize = new Vector2(48, 48);
             // The type's integer value indexes projectileTextures, so the ProjectileType order
             // must match the load order in LoadContent.
-            Animations[0].Initialise(projectileTextures[(int)type], animationSize, "Idle", 0.05f, XNAnimationDirection.Forward, true);
+            Animations[0].Initialise(projectileTextures[(int)type], animationSize, "Idle", 0.05f, XNAnimationDirection.RIGHT, true);
             SetAnimation(0);
             Play(true);
 

@@ -75,8 +75,11 @@ namespace PyroManic
                 graphics,
                 graphics.PresentationParameters.BackBufferWidth / 4,
                 graphics.PresentationParameters.BackBufferHeight / 4,
-                1,
-                SurfaceFormat.Vector2);
+                false,
+                SurfaceFormat.Vector2,
+                DepthFormat.None,
+                0,
+                RenderTargetUsage.PreserveContents);
         }
 
         /// <summary>
@@ -152,18 +155,12 @@ namespace PyroManic
             this.shockwaveEffect.CurrentTechnique = this.shockwaveEffect.Techniques["WarpRender"];
             this.shockwaveEffect.Parameters["warpMap"].SetValue(this.displacementTexture);
 
-            EffectPass pass = this.shockwaveEffect.CurrentTechnique.Passes[0];
-
-            this.shockwaveEffect.Begin();
             // Blending is turned off, so the warped texture replaces what is underneath instead of
             // blending with it.
-            batch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
-            pass.Begin();
+            batch.Begin(SpriteSortMode.Deferred, BlendState.Opaque, null, null, null, this.shockwaveEffect);
             batch.Draw(textureToWarp, new Rectangle(0, 0, this.graphics.PresentationParameters.BackBufferWidth, this.graphics.PresentationParameters.BackBufferHeight), Color.White);
 
-            pass.End();
             batch.End();
-            this.shockwaveEffect.End();
         }
 
         /// <summary>
@@ -172,19 +169,19 @@ namespace PyroManic
         /// <param name="batch">Graphics to use.</param>
         private void RenderDisplacement(SpriteBatch batch)
         {
-            this.graphics.SetRenderTarget(0, this.displacementBuffer);
+            this.graphics.SetRenderTarget(this.displacementBuffer);
             // The map is cleared to black first, which stands for no displacement wherever no wave
             // has been drawn.
             this.graphics.Clear(Color.Black);
-            this.graphics.SetRenderTarget(0, null);
+            this.graphics.SetRenderTarget(null);
 
-            this.displacementTexture = this.displacementBuffer.GetTexture();
+            this.displacementTexture = this.displacementBuffer;
 
             foreach (ShockwaveInstance wave in this.shockwaves)
             {
                 // Each wave reads the previous map and draws into the same buffer, so every wave
                 // adds its distortion to the waves already drawn.
-                this.graphics.SetRenderTarget(0, this.displacementBuffer);
+                this.graphics.SetRenderTarget(this.displacementBuffer);
 
                 this.shockwaveEffect.CurrentTechnique = this.shockwaveEffect.Techniques["WarpBuffer"];
                 this.shockwaveEffect.Parameters["growth"].SetValue(wave.WidthGrowth);
@@ -192,21 +189,15 @@ namespace PyroManic
                 this.shockwaveEffect.Parameters["center"].SetValue(wave.Center);
                 this.shockwaveEffect.Parameters["warpMap"].SetValue(this.displacementTexture);
 
-                EffectPass pass = this.shockwaveEffect.CurrentTechnique.Passes[0];
-
-                this.shockwaveEffect.Begin();
-                batch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
-                pass.Begin();
+                batch.Begin(SpriteSortMode.Deferred, BlendState.Opaque, null, null, null, this.shockwaveEffect);
                 batch.Draw(this.displacementTexture, Vector2.Zero, Color.White);
 
-                pass.End();
                 batch.End();
-                this.shockwaveEffect.End();
 
-                this.graphics.SetRenderTarget(0, null);
+                this.graphics.SetRenderTarget(null);
                 // The texture is fetched again after each wave so that the next pass, and then
                 // Draw, sees the updated map.
-                this.displacementTexture = this.displacementBuffer.GetTexture();
+                this.displacementTexture = this.displacementBuffer;
             }
         }
 

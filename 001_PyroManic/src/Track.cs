@@ -50,7 +50,7 @@ namespace PyroManic {
             // Animation for active track
             AddAnimation(new XNAnimation(content.Load<Texture2D>
                 ("Sprites/Track/Track"), new Vector2(1030, 50), "Idle", 0.05f,
-                XNAnimationDirection.Forwards, true));
+                XNAnimationDirection.RIGHT, true));
             // Animation frames are 1030 by 50; SetActive assumes this 50-pixel height for its
             // frames.
             SetAnimation(0);
@@ -68,14 +68,14 @@ namespace PyroManic {
             guideL = new XNAnimatedSprite();
             guideL.AddAnimation(new XNAnimation(content.Load<Texture2D>
                 ("Sprites/Track/Guide"), new Vector2(80, 720), "Idle", 0.1f,
-                XNAnimationDirection.PingPong, true));
+                XNAnimationDirection.RIGHT, true));
             guideL.SetAnimation(0);
             guideL.Play();
 
             guideR = new XNAnimatedSprite();
             guideR.AddAnimation(new XNAnimation(content.Load<Texture2D>
                 ("Sprites/Track/Guide"), new Vector2(80, 720), "Idle", 0.1f,
-                XNAnimationDirection.PingPong, true));
+                XNAnimationDirection.RIGHT, true));
             guideR.SetAnimation(0);
             guideR.Play();
         }

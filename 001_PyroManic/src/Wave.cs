@@ -259,7 +259,7 @@ namespace PyroManic {
         protected void Initialise(Texture2D messageTexture, Vector2 frameSize, string messageText, string hintText)
         {
             message = new XNAnimatedSprite();
-            message.AddAnimation(new XNAnimation(messageTexture, frameSize, "Idle", 0.15f, XNAnimationDirection.ForwardAndRepeat));
+            message.AddAnimation(new XNAnimation(messageTexture, frameSize, "Idle", 0.15f, XNAnimationDirection.RIGHT, true));
             message.SetAnimation(0);
 
             // Centres the message on the safe area, nudged up by half its height plus 10 pixels
@@ -307,7 +307,7 @@ namespace PyroManic {
             Column.BarrierHit -= new BarrierHitDelegate(OnBarrierHit);
             Column.WrongMove -= new WrongMoveDelegate(OnWrongMove);
 
-            Column.DestroyAll(destroyBalls: true);
+            Column.DestroyAll(true, false);
 
             soundPlayed = false;
 
@@ -393,6 +393,7 @@ namespace PyroManic {
 
             switch (state)
             {
+                case WaveState.Fresh:
                 case WaveState.Starting:
                     // One-time setup on the first Starting update; started is cleared only when
                     // the wave finishes, so a Restart does not hook the handlers twice.

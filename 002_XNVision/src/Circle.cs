@@ -21,7 +21,7 @@ namespace XNVision
             Vector2 offset = Center - closestPoint;
             // Squared lengths are compared so no square root is taken.
             float distanceSquared = offset.LengthSquared();
-            return distanceSquared > 0f && distanceSquared < Radius * Radius;
+            return distanceSquared < Radius * Radius;
         }
     }
 }

@@ -1,0 +1,54 @@
+using Microsoft.Xna.Framework;
+
+namespace XNVision
+{
+    /// <summary>
+    /// One particle of a particle system: where it is, how it moves and how long it lives.
+    /// </summary>
+    public class XNParticle
+    {
+        public Vector2 Position;
+        public Vector2 Velocity;
+        public Vector2 Acceleration;
+
+        public float Lifetime;
+        public float TimeSinceStart;
+        public float Scale;
+        public float Rotation;
+        public float RotationSpeed;
+        public Color Colour;
+
+        /// <summary>
+        /// A particle is alive until it has lived its lifetime.
+        /// </summary>
+        public bool Active
+        {
+            get { return TimeSinceStart < Lifetime; }
+        }
+
+        public void Initialise(Vector2 position, Vector2 velocity, Vector2 acceleration,
+            float lifetime, float scale, float rotationSpeed, Color colour)
+        {
+            Position = position;
+            Velocity = velocity;
+            Acceleration = acceleration;
+            Lifetime = lifetime;
+            Scale = scale;
+            RotationSpeed = rotationSpeed;
+            Colour = colour;
+            TimeSinceStart = 0;
+            Rotation = XNMath.RandomBetween(0, MathHelper.TwoPi);
+        }
+
+        /// <summary>
+        /// Moves and ages the particle by dt seconds.
+        /// </summary>
+        public void Update(float dt)
+        {
+            Velocity += Acceleration * dt;
+            Position += Velocity * dt;
+            Rotation += RotationSpeed * dt;
+            TimeSinceStart += dt;
+        }
+    }
+}
