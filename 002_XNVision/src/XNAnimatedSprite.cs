@@ -13,7 +13,7 @@ namespace XNVision
 
         public int FrameIndex { get; internal set; }
 
-        public XNAnimationState State { get; internal set; }
+        internal XNAnimationState State { get; set; }
 
         /// <summary>
         /// Seconds the current frame has been shown.

@@ -31,7 +31,7 @@ namespace XNVision
         /// <summary>
         /// How many scores are kept.
         /// </summary>
-        public const int MaxScores = 100;
+        private const int MaxScores = 100;
 
         private const string FileName = "highscores.xml";
 

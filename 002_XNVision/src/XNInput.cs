@@ -10,7 +10,7 @@ namespace XNVision
     /// </summary>
     public class XNInput
     {
-        public const int MaxInputs = 4;
+        private const int MaxInputs = 4;
 
         public readonly GamePadState[] CurrentGamePadStates = new GamePadState[MaxInputs];
         public readonly GamePadState[] LastGamePadStates = new GamePadState[MaxInputs];

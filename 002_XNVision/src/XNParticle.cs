@@ -11,22 +11,22 @@ namespace XNVision
         public Vector2 Velocity;
         public Vector2 Acceleration;
 
-        public float Lifetime;
-        public float TimeSinceStart;
-        public float Scale;
-        public float Rotation;
-        public float RotationSpeed;
-        public Color Colour;
+        internal float Lifetime;
+        internal float TimeSinceStart;
+        internal float Scale;
+        internal float Rotation;
+        internal float RotationSpeed;
+        internal Color Colour;
 
         /// <summary>
         /// A particle is alive until it has lived its lifetime.
         /// </summary>
-        public bool Active
+        internal bool Active
         {
             get { return TimeSinceStart < Lifetime; }
         }
 
-        public void Initialise(Vector2 position, Vector2 velocity, Vector2 acceleration,
+        internal void Initialise(Vector2 position, Vector2 velocity, Vector2 acceleration,
             float lifetime, float scale, float rotationSpeed, Color colour)
         {
             Position = position;
@@ -43,7 +43,7 @@ namespace XNVision
         /// <summary>
         /// Moves and ages the particle by dt seconds.
         /// </summary>
-        public void Update(float dt)
+        internal void Update(float dt)
         {
             Velocity += Acceleration * dt;
             Position += Velocity * dt;

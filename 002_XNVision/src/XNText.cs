@@ -82,7 +82,7 @@ namespace XNVision
 
         #region Properties
 
-        public SpriteFont Font
+        private SpriteFont Font
         {
             get { return font ?? DefaultFont; }
         }
@@ -99,12 +99,6 @@ namespace XNVision
             set { position = value; }
         }
 
-        public float Rotation
-        {
-            get { return rotation; }
-            set { rotation = value; }
-        }
-
         public Vector2 Scale
         {
             get { return scale; }
@@ -115,12 +109,6 @@ namespace XNVision
         {
             get { return colour; }
             set { colour = value; }
-        }
-
-        public XNTextAlignment Alignment
-        {
-            get { return alignment; }
-            set { alignment = value; }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using PyroManic;
 using XNVision;
@@ -27,15 +28,17 @@ namespace PyroManic.Tests
         }
 
         /// <summary>
-        /// Updates and draws the screens for the given game time, in frames of a 30th of a second.
+        /// Updates and draws the screens for the given game time, in frames of a 20th of a second.
         /// </summary>
         public void Run(double seconds)
         {
-            TimeSpan frame = TimeSpan.FromSeconds(1 / 30.0);
+            TimeSpan frame = TimeSpan.FromSeconds(1 / 20.0);
             for (double t = 0; t < seconds; t += frame.TotalSeconds)
             {
                 total += frame;
                 GameTime gameTime = new GameTime(total, frame);
+                // As Game.Tick does: lets finished sounds be played again.
+                FrameworkDispatcher.Update();
                 Manager.Update(gameTime);
                 Manager.Draw(gameTime);
             }
@@ -71,6 +74,38 @@ namespace PyroManic.Tests
             input.CurrentGamePadStates[0] = new GamePadState(new GamePadThumbSticks(),
                 new GamePadTriggers(leftTrigger, rightTrigger), new GamePadButtons(buttons), new GamePadDPad());
             return input;
+        }
+
+        /// <summary>
+        /// Runs until the condition holds, at most the seconds given.
+        /// </summary>
+        public void RunUntil(Func<bool> condition, double seconds)
+        {
+            for (double t = 0; !condition(); t += 0.1)
+            {
+                Assert.True(t < seconds, "the condition never held");
+                Run(0.1);
+            }
+        }
+
+        /// <summary>
+        /// Signs player one in (or out) and starts a game from the main menu, run until its first
+        /// wave is active.
+        /// </summary>
+        public GameplayScreen ToGame()
+        {
+            SignIn(true);
+            Press(ToMainMenu(), Buttons.A);
+            GameplayScreen gameplay = RunUntil<GameplayScreen>();
+            RunUntil(() => Wave.ActiveWave.State == WaveState.Active, 15);
+            return gameplay;
+        }
+
+        public static void SignIn(bool signedIn)
+        {
+            Gamer.signedIn.Clear();
+            if (signedIn)
+                Guide.ShowSignIn(1, false);
         }
 
         /// <summary>

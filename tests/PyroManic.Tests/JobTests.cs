@@ -1,4 +1,6 @@
 using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using XNVision;
 using Xunit;
@@ -24,6 +26,253 @@ namespace PyroManic.Tests
                 Assert.Equal(new[] { typeof(MainMenuBackgroundScreen), typeof(MainMenuScreen) },
                     h.Manager.GetScreens().Select(s => s.GetType()));
             }
+        }
+
+        [Fact]
+        public void MainMenuMovesBetweenEntriesAndQuitsWhenConfirmed()
+        {
+            using (Harness h = new Harness())
+            {
+                MainMenuScreen menu = h.ToMainMenu();
+                Harness.Press(menu, Buttons.DPadDown);
+                Harness.Press(menu, Buttons.DPadDown);
+                Harness.Press(menu, Buttons.A);
+                Assert.IsType<ControlsMenuScreen>(h.Manager.GetScreens().Last());
+                Harness.Press(h.RunUntil<ControlsMenuScreen>(), Buttons.B);
+                h.RunUntil<MainMenuScreen>();
+
+                bool exiting = false;
+                h.Game.Exiting += (s, e) => exiting = true;
+                Harness.Press(menu, Buttons.B);
+                Harness.Press(h.RunUntil<MessageBoxScreen>(), Buttons.A);
+                h.Game.RunOneFrame();
+                Assert.True(exiting);
+            }
+        }
+
+        [Fact]
+        public void PlayAsksForAProfileThenStartsAGame()
+        {
+            using (Harness h = new Harness())
+            {
+                Harness.SignIn(false);
+                MainMenuScreen menu = h.ToMainMenu();
+                Harness.Press(menu, Buttons.A);
+
+                // A at the "Not signed-in!" box signs in; Play then loads the game.
+                Harness.Press(h.RunUntil<MessageBoxScreen>(), Buttons.A);
+                Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.One]);
+                h.RunUntil<MainMenuScreen>();
+                Harness.Press(menu, Buttons.A);
+                h.RunUntil<GameplayScreen>();
+                Assert.Equal(new[] { typeof(BackgroundScreen), typeof(GameplayScreen) },
+                    h.Manager.GetScreens().Select(s => s.GetType()));
+            }
+        }
+
+        [Fact]
+        public void PlayWithoutAProfileStartsAGameWhenCancelled()
+        {
+            using (Harness h = new Harness())
+            {
+                Harness.SignIn(false);
+                Harness.Press(h.ToMainMenu(), Buttons.A);
+                Harness.Press(h.RunUntil<MessageBoxScreen>(), Buttons.B);
+                h.RunUntil<GameplayScreen>();
+                Assert.Null(Gamer.SignedInGamers[PlayerIndex.One]);
+            }
+        }
+
+        [Fact]
+        public void AGamePlaysANormalWaveIntoTheNextAndLosingOpensTheSummary()
+        {
+            using (Harness h = new Harness())
+            {
+                GameplayScreen gameplay = h.ToGame();
+                Assert.IsType<NormalWave>(Wave.ActiveWave);
+
+                // The first shot at the lowest projectile of the player's column scores.
+                Column column = Column.Columns[4];
+                Column.DestroyAll(true, false);
+                column.AddNewProjectileString(ProjectileType.Blue, 1);
+                column.MoveProjectiles(300);
+                gameplay.HandleInput(Harness.Input(Buttons.X));
+                Assert.Equal(1, gameplay.player.Streak);
+                Assert.True(gameplay.player.Score > 0);
+
+                // The normal wave lasts 30 seconds, then ends over three; the test keeps the
+                // columns clear meanwhile, as a player would.
+                h.RunUntil(() =>
+                {
+                    Column.DestroyAll(true, false);
+                    return Wave.ActiveWave is RainbowWave;
+                }, 40);
+                Assert.False(gameplay.player.Destroyed);
+
+                gameplay.player.Hit(100);
+                Assert.True(gameplay.player.Destroyed);
+                h.RunUntil<GameSummaryScreen>(6);
+            }
+        }
+
+        [Fact]
+        public void PauseOffersContinueRestartAndQuitToTheMenu()
+        {
+            using (Harness h = new Harness())
+            {
+                GameplayScreen gameplay = h.ToGame();
+                Harness.Press(gameplay, Buttons.Start);
+                PauseMenuScreen pause = h.RunUntil<PauseMenuScreen>();
+                Assert.Contains(gameplay, h.Manager.GetScreens());
+
+                // Continue, Restart, Quit: the third entry asks first.
+                Harness.Press(pause, Buttons.DPadDown);
+                Harness.Press(pause, Buttons.DPadDown);
+                Harness.Press(pause, Buttons.A);
+                Harness.Press(h.RunUntil<MessageBoxScreen>(), Buttons.A);
+                h.RunUntil<MainMenuScreen>();
+                Assert.DoesNotContain(h.Manager.GetScreens(), s => s is GameplayScreen);
+            }
+        }
+
+        [Fact]
+        public void SummaryRecordsTheHighScoreWhenBoughtAndSignedIn()
+        {
+            using (Harness h = new Harness())
+            {
+                GameplayScreen gameplay = h.ToGame();
+                gameplay.player.AddToScore(123457, false);
+                gameplay.player.Hit(100);
+                GameSummaryScreen summary = h.RunUntil<GameSummaryScreen>(6);
+
+                Guide.SetTrialModeForTest(false);
+                try
+                {
+                    // A skips the counting, the next A continues.
+                    Harness.Press(summary, Buttons.A);
+                    h.Run(2.5);
+                    Harness.Press(summary, Buttons.A);
+                }
+                finally
+                {
+                    Guide.SetTrialModeForTest(true);
+                }
+
+                h.RunUntil<HighScoresMenuScreen>();
+                XNHighscore[] scores = new XNHighscore[100];
+                int count = XNHighscoreManager.Global.GetHighscores(scores, PlayerIndex.One);
+                Assert.Contains(scores.Take(count), s => s.Score >= 123457);
+            }
+        }
+
+        [Fact]
+        public void SummaryInTrialModeGoesBackToTheMenu()
+        {
+            using (Harness h = new Harness())
+            {
+                GameplayScreen gameplay = h.ToGame();
+                gameplay.player.Hit(100);
+                GameSummaryScreen summary = h.RunUntil<GameSummaryScreen>(6);
+                Harness.Press(summary, Buttons.A);
+                h.Run(2.5);
+                Harness.Press(summary, Buttons.A);
+                h.RunUntil<MainMenuScreen>();
+                Assert.DoesNotContain(h.Manager.GetScreens(), s => s is HighScoresMenuScreen);
+            }
+        }
+
+        [Fact]
+        public void HighScoresOpenFromTheMenuAndGoBack()
+        {
+            using (Harness h = new Harness())
+            {
+                MainMenuScreen menu = h.ToMainMenu();
+                Harness.Press(menu, Buttons.DPadDown);
+                Harness.Press(menu, Buttons.A);
+                HighScoresMenuScreen scores = h.RunUntil<HighScoresMenuScreen>();
+                Harness.Press(scores, Buttons.X);
+                Harness.Press(scores, Buttons.DPadDown);
+                h.Run(0.1);
+                Harness.Press(scores, Buttons.B);
+                h.RunUntil(() => !h.Manager.GetScreens().Contains(scores), 2);
+                Assert.IsType<MainMenuScreen>(h.Manager.GetScreens().Last());
+            }
+        }
+
+        [Fact]
+        public void HowToPlayGoesFromControlsToObjectiveAndBack()
+        {
+            using (Harness h = new Harness())
+            {
+                MainMenuScreen menu = h.ToMainMenu();
+                Harness.Press(menu, Buttons.DPadDown);
+                Harness.Press(menu, Buttons.DPadDown);
+                Harness.Press(menu, Buttons.A);
+
+                Harness.Press(h.RunUntil<ControlsMenuScreen>(), Buttons.A);
+                Harness.Press(h.RunUntil<ObjectiveMenuScreen>(), Buttons.B);
+                Harness.Press(h.RunUntil<ControlsMenuScreen>(), Buttons.A);
+                ObjectiveMenuScreen objective = h.RunUntil<ObjectiveMenuScreen>();
+                Harness.Press(objective, Buttons.A);
+                h.RunUntil(() => h.Manager.GetScreens().Last() is MainMenuScreen, 2);
+            }
+        }
+
+        [Fact]
+        public void CreditsOpenAndGoBack()
+        {
+            using (Harness h = new Harness())
+            {
+                MainMenuScreen menu = h.ToMainMenu();
+                Harness.Press(menu, Buttons.DPadUp);
+                Harness.Press(menu, Buttons.A);
+                Harness.Press(h.RunUntil<CreditsMenuScreen>(), Buttons.B);
+                h.RunUntil(() => h.Manager.GetScreens().Last() is MainMenuScreen, 2);
+            }
+        }
+
+        [Fact]
+        public void BuyInTrialModeOpensTheNagScreenWhichStaysUnpaid()
+        {
+            using (Harness h = new Harness())
+            {
+                Harness.SignIn(true);
+                Harness.Press(h.ToMainMenu(), Buttons.Y);
+                NagScreen nag = h.RunUntil<NagScreen>();
+                Assert.Single(h.Manager.GetScreens());
+
+                // Input waits two seconds; A then asks the marketplace, which buys nothing.
+                h.Run(2);
+                Harness.Press(nag, Buttons.A);
+                h.Run(0.5);
+                Assert.True(Guide.IsTrialMode);
+                Harness.Press(nag, Buttons.B);
+                h.RunUntil<MainMenuScreen>();
+            }
+        }
+
+        [Fact]
+        public void NagScreenOffersSignInWithoutAProfile()
+        {
+            using (Harness h = new Harness())
+            {
+                Harness.SignIn(false);
+                Harness.Press(h.ToMainMenu(), Buttons.Y);
+                NagScreen nag = h.RunUntil<NagScreen>();
+                h.Run(2);
+                Harness.Press(nag, Buttons.A);
+                Harness.Press(h.RunUntil<MessageBoxScreen>(), Buttons.A);
+                Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.One]);
+            }
+        }
+
+        [Fact]
+        public void CircleTouchesARectangleItOverlaps()
+        {
+            Rectangle rectangle = new Rectangle(0, 0, 10, 10);
+            Assert.True(new Circle(new Vector2(5, 5), 1).Intersects(rectangle));
+            Assert.True(new Circle(new Vector2(12, 5), 3).Intersects(rectangle));
+            Assert.False(new Circle(new Vector2(20, 5), 3).Intersects(rectangle));
         }
     }
 }
