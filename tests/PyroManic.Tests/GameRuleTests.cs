@@ -189,6 +189,26 @@ namespace PyroManic.Tests
             }
         }
 
+        [Fact]
+        public void LosingTheControllingPadPausesTheGame()
+        {
+            using (Harness h = new Harness())
+            {
+                h.ToMainMenu();
+                LoadingScreen.Load(h.Manager, false, PlayerIndex.Two, new BackgroundScreen(), new GameplayScreen());
+                GameplayScreen gameplay = h.RunUntil<GameplayScreen>();
+
+                // Pad one is still connected; pad two, which plays, no longer is.
+                XNInput input = Harness.Input(0);
+                input.GamePadWasConnected[0] = true;
+                gameplay.HandleInput(input);
+                Assert.DoesNotContain(h.Manager.GetScreens(), s => s is PauseMenuScreen);
+                input.GamePadWasConnected[1] = true;
+                gameplay.HandleInput(input);
+                Assert.Contains(h.Manager.GetScreens(), s => s is PauseMenuScreen);
+            }
+        }
+
         static T Field<T>(object o, string name)
         {
             return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);

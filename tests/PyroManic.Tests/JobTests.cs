@@ -135,6 +135,16 @@ namespace PyroManic.Tests
             }
         }
 
+        /// <summary>
+        /// A skips the summary's counting, the next A continues.
+        /// </summary>
+        static void SkipAndContinue(Harness h, GameSummaryScreen summary)
+        {
+            Harness.Press(summary, Buttons.A);
+            h.Run(2.5);
+            Harness.Press(summary, Buttons.A);
+        }
+
         [Fact]
         public void SummaryRecordsTheHighScoreWhenBoughtAndSignedIn()
         {
@@ -148,10 +158,7 @@ namespace PyroManic.Tests
                 Guide.SetTrialModeForTest(false);
                 try
                 {
-                    // A skips the counting, the next A continues.
-                    Harness.Press(summary, Buttons.A);
-                    h.Run(2.5);
-                    Harness.Press(summary, Buttons.A);
+                    SkipAndContinue(h, summary);
                 }
                 finally
                 {
@@ -172,10 +179,7 @@ namespace PyroManic.Tests
             {
                 GameplayScreen gameplay = h.ToGame();
                 gameplay.player.Hit(100);
-                GameSummaryScreen summary = h.RunUntil<GameSummaryScreen>(6);
-                Harness.Press(summary, Buttons.A);
-                h.Run(2.5);
-                Harness.Press(summary, Buttons.A);
+                SkipAndContinue(h, h.RunUntil<GameSummaryScreen>(6));
                 h.RunUntil<MainMenuScreen>();
                 Assert.DoesNotContain(h.Manager.GetScreens(), s => s is HighScoresMenuScreen);
             }
