@@ -24,8 +24,7 @@ namespace PyroManic
 
         #region Initialization
 
-        private LoadingScreen(XNScreenManager screenManager, bool loadingIsSlow,
-                              XNScreen[] screensToLoad)
+        private LoadingScreen(bool loadingIsSlow, XNScreen[] screensToLoad)
         {
             this.loadingIsSlow = loadingIsSlow;
             this.screensToLoad = screensToLoad;
@@ -43,9 +42,7 @@ namespace PyroManic
             foreach (XNScreen screen in screenManager.GetScreens())
                 screen.ExitScreen();
 
-            LoadingScreen loadingScreen = new LoadingScreen(screenManager,
-                                                            loadingIsSlow,
-                                                            screensToLoad);
+            LoadingScreen loadingScreen = new LoadingScreen(loadingIsSlow, screensToLoad);
 
             screenManager.AddScreen(loadingScreen, controllingPlayer);
         }
