@@ -14,11 +14,6 @@ namespace PyroManic.Tests
     /// </summary>
     public class GameRuleTests
     {
-        static GameTime Elapsed(double seconds)
-        {
-            return new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(seconds));
-        }
-
         static PlayerProjectile Fired(PlayerProjectileType type)
         {
             PlayerProjectile projectile = new PlayerProjectile();
@@ -65,7 +60,7 @@ namespace PyroManic.Tests
                 Assert.False(column.LowestProjectile.SecondChance);
                 column.FirePlayer(shot, ProjectileType.Red);
                 Assert.True(column.IsEmpty);
-                Column.UpdateAll(Elapsed(1));
+                Column.UpdateAll(Harness.Elapsed(1));
                 Column.WrongMove -= counter;
                 Assert.Equal(1, wrongMoves);
                 Assert.Equal(98, player.Barrier.Energy);
@@ -137,14 +132,14 @@ namespace PyroManic.Tests
                 Column.BarrierHit += onHit;
                 try
                 {
-                    Column.UpdateAll(Elapsed(0.1));
+                    Column.UpdateAll(Harness.Elapsed(0.1));
                     Assert.Equal(1, touched);
                     Assert.True(column.StringsArePaused);
                     for (int i = 0; i < 10; i++)
-                        Column.UpdateAll(Elapsed(0.1));
+                        Column.UpdateAll(Harness.Elapsed(0.1));
                     Assert.Equal(0, hit);
                     Assert.Equal(100, player.Barrier.Energy);
-                    Column.UpdateAll(Elapsed(0.1));
+                    Column.UpdateAll(Harness.Elapsed(0.1));
                 }
                 finally
                 {

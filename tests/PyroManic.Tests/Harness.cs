@@ -45,6 +45,14 @@ namespace PyroManic.Tests
         }
 
         /// <summary>
+        /// A frame of the given length, for updating one part by hand.
+        /// </summary>
+        public static GameTime Elapsed(double seconds)
+        {
+            return new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(seconds));
+        }
+
+        /// <summary>
         /// Runs until a screen of that type is active on the stack, at most the seconds given.
         /// </summary>
         public T RunUntil<T>(double seconds = 10) where T : XNScreen

@@ -47,11 +47,6 @@ namespace PyroManic.Tests
             Assert.Equal(3, pool.AvailableCount);
         }
 
-        static GameTime Elapsed(double seconds)
-        {
-            return new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(seconds));
-        }
-
         [Fact]
         public void AnimationStepsLoopsAndHoldsItsLastFrame()
         {
@@ -74,8 +69,8 @@ namespace PyroManic.Tests
                 int[] onceFrames = new int[5];
                 for (int i = 0; i < 5; i++)
                 {
-                    looping.Draw(Elapsed(0.1), batch);
-                    once.Draw(Elapsed(0.1), batch);
+                    looping.Draw(Harness.Elapsed(0.1), batch);
+                    once.Draw(Harness.Elapsed(0.1), batch);
                     loopFrames[i] = looping.AnimationController.FrameIndex;
                     onceFrames[i] = once.AnimationController.FrameIndex;
                 }
@@ -128,13 +123,13 @@ namespace PyroManic.Tests
                 Assert.Equal(8, particles.Started.Count);
 
                 // Moving at 10 a second along the angle, here straight right.
-                particles.Update(Elapsed(0.5));
+                particles.Update(Harness.Elapsed(0.5));
                 Assert.Equal(5, particles.Started[0].Position.X, 3);
                 particles.AddParticles(Vector2.Zero);
                 Assert.Equal(8, particles.Started.Count);
 
                 // Past their lifetime of a second the particles are free again.
-                particles.Update(Elapsed(0.6));
+                particles.Update(Harness.Elapsed(0.6));
                 particles.AddParticles(Vector2.Zero, Color.Red, Color.Blue, MathHelper.PiOver2, MathHelper.PiOver2);
                 Assert.Equal(12, particles.Started.Count);
                 Assert.Equal(10, particles.Started[11].Velocity.Y, 3);
