@@ -1,7 +1,8 @@
 // Stand-in for the Xbox controller (a device these machines lack): the pads XNInput reads.
-// A connected pad passes straight through to MonoGame; when none is connected on player one,
-// that pad is built from the keyboard: arrows are the D-pad and left stick, A B X Y those
-// buttons, Enter Start, Escape Back, Space the right trigger, Left Shift the left trigger.
+// A connected pad passes straight through to MonoGame. Until a pad has been connected on player
+// one, that pad is built from the keyboard (from then on its real state, disconnected included):
+// arrows are the D-pad and left stick, A B X Y those buttons, Enter Start, Escape Back, Space the
+// right trigger, Left Shift the left trigger.
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
@@ -9,10 +10,14 @@ namespace XNVision
 {
     internal static class GamePad
     {
+        private static bool padSeen;
+
         public static GamePadState GetState(PlayerIndex playerIndex)
         {
             GamePadState state = Microsoft.Xna.Framework.Input.GamePad.GetState(playerIndex);
-            if (state.IsConnected || playerIndex != PlayerIndex.One)
+            if (playerIndex == PlayerIndex.One && state.IsConnected)
+                padSeen = true;
+            if (padSeen || playerIndex != PlayerIndex.One)
                 return state;
 
             KeyboardState keys = Keyboard.GetState();

@@ -68,7 +68,7 @@ namespace PyroManic
         }
 
         /// <summary>
-        /// Eases the highlight in or out, fully in four frames of a second.
+        /// Eases the highlight in or out, fully in a quarter of a second.
         /// </summary>
         public virtual void Update(MenuScreen screen, bool isSelected, GameTime gameTime)
         {

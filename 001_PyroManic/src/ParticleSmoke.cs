@@ -17,7 +17,7 @@ namespace PyroManic
         //Where Particles can initialized with values
         protected override void InitializeConstants()
         {
-            // Upward, a quarter circle either side of straight up.
+            // Upward, an eighth of a circle either side of straight up.
             minAngle = -MathHelper.Pi * 0.75f;
             maxAngle = -MathHelper.Pi * 0.25f;
             minInitialSpeed = 20;

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace XNVision
 {
     /// <summary>
-    /// A fixed number of items made once and handed out and back, so that no garbage is made
-    /// while playing.
+    /// A fixed number of items made once and handed out and back. Walking the pool copies the
+    /// active list each time, so that callers may return nodes while they walk it.
     /// </summary>
     public class XNPool<T> : IEnumerable<T> where T : new()
     {
