@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -204,11 +203,6 @@ namespace PyroManic.Tests
             }
         }
 
-        static T Field<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         [Fact]
         public void SummaryCountsTheTotalAndAwardsAMedalFrom100000()
         {
@@ -225,8 +219,8 @@ namespace PyroManic.Tests
                 int expected = player.Score + Wave.SuccessfulWaves * 10000 + 25 * 10 +
                     (int)player.SurvivalTime.TotalSeconds * 100;
                 h.Run(6);
-                Assert.Equal(expected, Field<int>(summary, "totalScore"));
-                Assert.False(Field<bool>(summary, "medalAwarded"));
+                Assert.Equal(expected, Harness.Field<int>(summary, "totalScore"));
+                Assert.False(Harness.Field<bool>(summary, "medalAwarded"));
                 h.Manager.RemoveScreen(summary);
 
                 // Skipped, and past 100000.
@@ -235,8 +229,8 @@ namespace PyroManic.Tests
                 h.Manager.AddScreen(summary, PlayerIndex.One);
                 Harness.Press(summary, Buttons.A);
                 h.Run(2);
-                Assert.Equal(expected + 100000, Field<int>(summary, "totalScore"));
-                Assert.True(Field<bool>(summary, "medalAwarded"));
+                Assert.Equal(expected + 100000, Harness.Field<int>(summary, "totalScore"));
+                Assert.True(Harness.Field<bool>(summary, "medalAwarded"));
             }
         }
 

@@ -1,5 +1,7 @@
 using System;
+using System.IO.IsolatedStorage;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -17,12 +19,16 @@ namespace PyroManic.Tests
     /// </summary>
     sealed class Harness : IDisposable
     {
-        public readonly Main Game = new Main();
+        public readonly Main Game;
         public readonly XNScreenManager Manager;
         TimeSpan total;
 
         public Harness()
         {
+            // Every game starts from an empty high-score table, not the scores of earlier runs.
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
+                store.DeleteFile("highscores.xml");
+            Game = new Main();
             Game.RunOneFrame();
             Manager = Game.Components.OfType<XNScreenManager>().Single();
         }
@@ -50,6 +56,14 @@ namespace PyroManic.Tests
         public static GameTime Elapsed(double seconds)
         {
             return new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(seconds));
+        }
+
+        /// <summary>
+        /// A private field of one of the game's objects.
+        /// </summary>
+        public static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
         }
 
         /// <summary>

@@ -165,10 +165,15 @@ namespace PyroManic.Tests
                     Guide.SetTrialModeForTest(true);
                 }
 
-                h.RunUntil<HighScoresMenuScreen>();
-                XNHighscore[] scores = new XNHighscore[100];
-                int count = XNHighscoreManager.Global.GetHighscores(scores, PlayerIndex.One);
-                Assert.Contains(scores.Take(count), s => s.Score >= 123457);
+                // The high-score screen shows the page holding the entry recorded and highlights it.
+                HighScoresMenuScreen screen = h.RunUntil<HighScoresMenuScreen>();
+                h.Run(0.1);
+                XNHighscore entry = Harness.Field<XNHighscore>(screen, "scoreToHighlight");
+                int page = Harness.Field<int>(screen, "scorePage");
+                Assert.Contains(entry, Harness.Field<XNHighscore[]>(screen, "scores").Skip(page * 10).Take(10));
+                Assert.Equal(Gamer.SignedInGamers[PlayerIndex.One].Gamertag, entry.Gamer);
+                Assert.Equal(Harness.Field<int>(summary, "totalScore"), entry.Score);
+                Assert.True(entry.Score >= 123457);
             }
         }
 
@@ -245,11 +250,12 @@ namespace PyroManic.Tests
                 NagScreen nag = h.RunUntil<NagScreen>();
                 Assert.Single(h.Manager.GetScreens());
 
-                // Input waits two seconds; A then asks the marketplace, which buys nothing.
+                // Input waits two seconds; A with a profile allowed to purchase then asks the
+                // marketplace, and opens no message box.
                 h.Run(2);
                 Harness.Press(nag, Buttons.A);
                 h.Run(0.5);
-                Assert.True(Guide.IsTrialMode);
+                Assert.DoesNotContain(h.Manager.GetScreens(), s => s is MessageBoxScreen);
                 Harness.Press(nag, Buttons.B);
                 h.RunUntil<MainMenuScreen>();
             }
@@ -277,6 +283,11 @@ namespace PyroManic.Tests
             Assert.True(new Circle(new Vector2(5, 5), 1).Intersects(rectangle));
             Assert.True(new Circle(new Vector2(12, 5), 3).Intersects(rectangle));
             Assert.False(new Circle(new Vector2(20, 5), 3).Intersects(rectangle));
+
+            // Beyond a corner the distance to the corner counts, not the rectangle grown by the radius.
+            Assert.False(new Circle(new Vector2(12, 12), 2).Intersects(rectangle));
+            Assert.False(new Circle(new Vector2(11.5f, 11.5f), 2).Intersects(rectangle));
+            Assert.True(new Circle(new Vector2(12, 12), 3).Intersects(rectangle));
         }
     }
 }
