@@ -33,7 +33,7 @@ namespace XNVision
         /// </summary>
         private const int MaxScores = 100;
 
-        private const string FileName = "highscores.xml";
+        internal const string FileName = "highscores.xml";
 
         private static XNHighscoreManager global;
 
@@ -129,7 +129,7 @@ namespace XNVision
             return entry;
         }
 
-        private static IsolatedStorageFile Store()
+        internal static IsolatedStorageFile Store()
         {
             return IsolatedStorageFile.GetUserStoreForAssembly();
         }

@@ -26,8 +26,8 @@ namespace PyroManic.Tests
         public Harness()
         {
             // Every game starts from an empty high-score table, not the scores of earlier runs.
-            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForAssembly())
-                store.DeleteFile("highscores.xml");
+            using (IsolatedStorageFile store = XNHighscoreManager.Store())
+                store.DeleteFile(XNHighscoreManager.FileName);
             Game = new Main();
             Game.RunOneFrame();
             Manager = Game.Components.OfType<XNScreenManager>().Single();
