@@ -12,6 +12,11 @@ namespace PyroManic
     internal class ControlsMenuScreen : MenuScreen
     {
         /// <summary>
+        /// The screen's own content manager.
+        /// </summary>
+        private ContentManager content;
+
+        /// <summary>
         /// The image with details of the controls.
         /// </summary>
         private Texture2D texture;
@@ -56,8 +61,17 @@ namespace PyroManic
             base.LoadContent();
             // This creates its own ContentManager instead of sharing the game's, so the controls
             // texture is loaded separately from content loaded elsewhere.
-            ContentManager content = new ContentManager(this.ScreenManager.Game.Services, "Content");
+            this.content = new ContentManager(this.ScreenManager.Game.Services, "Content");
             this.texture = content.Load<Texture2D>("HowToPlay/Controls");
+        }
+
+        /// <summary>
+        /// Unloads the screen's content.
+        /// </summary>
+        public override void UnloadContent()
+        {
+            this.content.Unload();
+            base.UnloadContent();
         }
 
         /// <summary>

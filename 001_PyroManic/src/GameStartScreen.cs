@@ -13,6 +13,7 @@ namespace PyroManic
     /// </summary>
     class GameStartScreen : XNScreen
     {
+        ContentManager content;
         TimeSpan totalTimeElapsed = TimeSpan.Zero;
         XNSprite ready;
         XNSprite go;
@@ -35,13 +36,18 @@ namespace PyroManic
         {
             base.LoadContent();
 
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            content = new ContentManager(ScreenManager.Game.Services, "Content");
             Viewport viewPort = ScreenManager.GraphicsDevice.Viewport;
             ready = new XNSprite(content.Load<Texture2D>("Sprites/Ready"), new Vector2(viewPort.Width / 2, viewPort.Height / 2));
             go = new XNSprite(content.Load<Texture2D>("Sprites/Go"), new Vector2(viewPort.Width / 2, viewPort.Height / 2));
             go.Colour = new Color(Color.White, 0);
             readySound = content.Load<SoundEffect>("Sounds/Ready");
             goSound = content.Load<SoundEffect>("Sounds/Go");
+        }
+
+        public override void UnloadContent()
+        {
+            content.Unload();
         }
 
         public override void Update(GameTime gameTime, bool screenHasFocus, bool coveredByOtherScreen)

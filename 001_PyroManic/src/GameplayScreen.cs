@@ -125,8 +125,8 @@ namespace PyroManic
             giggaBeamBar = new GiggaBeamBar(content, hudSafeArea);
             barrier = new Barrier(content, hudSafeArea);
             medalBar = new MedalBar(100000, content, hudSafeArea);
-            // The handler is added to a static event on MedalBar, so each load of this screen adds
-            // one more subscription.
+            // The handler is added to a static event on MedalBar, and UnloadContent takes it off
+            // again.
             MedalBar.MedalUp += new MedalUpDelegate(OnMedalUp);
             player = new Player(ControllingPlayer.Value, content, barrier, giggaBeamBar, medalBar);
             score           = new XNText(ScreenManager.Font2, "", barrier.Sprite.Position, 0f, new Vector2(1.5f, 1.5f), new Color(Color.OrangeRed, (byte)100), XNTextAlignment.Centered);
@@ -186,6 +186,8 @@ namespace PyroManic
         public override void UnloadContent()
         {
             MediaPlayer.Stop();
+            MedalBar.MedalUp -= new MedalUpDelegate(OnMedalUp);
+            resolveTexture.Dispose();
             content.Unload();
         }
 

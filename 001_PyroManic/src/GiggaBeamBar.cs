@@ -131,11 +131,13 @@ namespace PyroManic
             set
             {
                 // Set the energy.
+                // Below empty counts as empty, so a full bar still goes back to idle below.
                 if (value < 0)
                 {
-                    this.energyAmount = 0;
+                    value = 0;
                 }
-                else if (value >= 100)
+
+                if (value >= 100)
                 {
                     // The full animation, the enlarged scale and the sound are triggered only when
                     // the bar crosses into full, not again while it stays at 100.

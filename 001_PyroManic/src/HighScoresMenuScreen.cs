@@ -256,6 +256,7 @@ namespace PyroManic
                     // Integer page of the found index, e.g. index 37 gives page 3, showing ranks
                     // 31 to 40.
                     scorePage = (int)Math.Floor((float)index / 10.0f);
+                    Rebuild();
 
                     findScorePage = false;
                 }
@@ -376,6 +377,8 @@ namespace PyroManic
         public override void UnloadContent()
         {
             scoreManager.HighscoresChanged -= HighscoresChanged;
+            content.Unload();
+            base.UnloadContent();
         }
 
         #endregion

@@ -110,10 +110,15 @@ namespace PyroManic
             // covering the background.
             base.Update(gameTime, screenHasFocus, false);
 
+            // Once the screen has transitioned off, base.Update has removed it and unloaded its
+            // content, so the switch sound can no longer be played.
+            if (IsExiting && TransitionPosition == 1)
+                return;
+
             if (switching)
             {
                 // At 0.0005 per millisecond, a switch takes 2000 ms.
-                cogTween += 0.0005f * gameTime.ElapsedGameTime.Milliseconds;
+                cogTween += 0.0005f * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 cogTween = MathHelper.Clamp(cogTween, 0, 1);
 
                 //tween the rotation on the cogs
@@ -164,10 +169,10 @@ namespace PyroManic
 
             // Moves opposite to the Y's rocking at 0.1 pixels per millisecond. The Y sweeps 0 to
             // 0.2 radians in about 200 ms, so the plunger slides about 20 pixels each way.
-            plunger.Position = new Vector2(plunger.Position.X - (yAdjust * 100 * gameTime.ElapsedGameTime.Milliseconds), plunger.Position.Y);
+            plunger.Position = new Vector2(plunger.Position.X - (yAdjust * 100 * (float)gameTime.ElapsedGameTime.TotalMilliseconds), plunger.Position.Y);
 
             //update the little cog on the P
-            pCog.Rotation -= 0.002f * gameTime.ElapsedGameTime.Milliseconds;
+            pCog.Rotation -= 0.002f * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             //bounce the little Y
             if (y.Rotation <= 0)
@@ -176,14 +181,14 @@ namespace PyroManic
                 yAdjust = -0.001f;
 
             // Direction flips at 0 and 0.2 radians, keeping the Y rocking within that range.
-            y.Rotation += yAdjust * gameTime.ElapsedGameTime.Milliseconds;
+            y.Rotation += yAdjust * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             //spin the R's cogs
-            rCogTop.Rotation += 0.002f * gameTime.ElapsedGameTime.Milliseconds;
-            rCogBottom.Rotation -= 0.002f * gameTime.ElapsedGameTime.Milliseconds;
+            rCogTop.Rotation += 0.002f * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            rCogBottom.Rotation -= 0.002f * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             //spin the catherine wheel
-            o.Rotation += 0.006f * gameTime.ElapsedGameTime.Milliseconds;
+            o.Rotation += 0.006f * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             // New sparks are added every update at the centre of the spinning O.
             catherineWheel.AddParticles(o.Position);
@@ -225,7 +230,9 @@ namespace PyroManic
             cogS.Colour = clr;
             cogS.Draw(sb); pCog.Colour = clr;
             pCog.Draw(sb);            
+            rCogTop.Colour = clr;
             rCogTop.Draw(sb);
+            rCogBottom.Colour = clr;
             rCogBottom.Draw(sb);
             o.Colour = clr;
             o.Draw(sb);

@@ -186,6 +186,9 @@ namespace PyroManic
 
                     // Invoke the levelling up event.
                     MedalUp();
+
+                    // A leftover that still fills the next level levels the bar up again.
+                    this.AddScore(0);
                 }
                 else
                 {

@@ -21,6 +21,7 @@ namespace PyroManic
     {
         #region Fields
 
+        ContentManager content;
         List<MenuEntry> menuEntries = new List<MenuEntry>();
         int selectedEntry = 0;
         SoundEffect highlightSound;
@@ -74,11 +75,18 @@ namespace PyroManic
         {
             base.LoadContent();
 
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            content = new ContentManager(ScreenManager.Game.Services, "Content");
 
             highlightSound = content.Load<SoundEffect>("Sounds/MenuHighlight");
             selectSound = content.Load<SoundEffect>("Sounds/MenuSelect");
             exitSound = content.Load<SoundEffect>("Sounds/MenuExit");
+        }
+
+        public override void UnloadContent()
+        {
+            // A screen whose LoadContent skips this one's, as the summary does, has no manager.
+            if (content != null)
+                content.Unload();
         }
 
         #endregion

@@ -17,6 +17,7 @@ namespace PyroManic
     /// </summary>
     class ObjectiveMenuScreen : MenuScreen
     {
+        private ContentManager content;
         private Texture2D texture;
         private XNText ok;
         private XNText previous;
@@ -39,9 +40,15 @@ namespace PyroManic
 
             // A separate ContentManager is created for this screen rather than the game's shared
             // one.
-            ContentManager content = new ContentManager(ScreenManager.Game.Services, "Content");
+            content = new ContentManager(ScreenManager.Game.Services, "Content");
 
             texture = content.Load<Texture2D>("HowToPlay/Objective");
+        }
+
+        public override void UnloadContent()
+        {
+            content.Unload();
+            base.UnloadContent();
         }
 
         public override void HandleInput(XNInput input)

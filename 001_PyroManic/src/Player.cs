@@ -119,7 +119,7 @@ namespace PyroManic
             this.totalTimeElapsed += gameTime.ElapsedGameTime;
 
             // Get the miliseconds
-            float milliseconds = gameTime.ElapsedGameTime.Milliseconds;
+            float milliseconds = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             // Are we emerging from the lava?
             if(emerge)

@@ -53,8 +53,10 @@ namespace PyroManic
         {
             this.column = column;
 
-            // Limit the maximum amount of projectiles in the string to what is currently available.
-            amount = this.projectiles.AvailableCount >= amount ? amount : this.projectiles.AvailableCount;
+            // Limit the maximum amount of projectiles in the string to what is currently available,
+            // keeping one free for the special.
+            int available = this.projectiles.AvailableCount - (special != null ? 1 : 0);
+            amount = available >= amount ? amount : available;
             Projectile projectile;
 
             // The loop runs one extra time so that a special can be appended above the normal
@@ -113,8 +115,10 @@ namespace PyroManic
             // Determine the initial projectile type.
             ProjectileType type = ProjectileType.Red;
 
-            // Limit the maximum amount of projectiles in the string to what is currently available.
-            amount = this.projectiles.AvailableCount >= amount ? amount : this.projectiles.AvailableCount;
+            // Limit the maximum amount of projectiles in the string to what is currently available,
+            // keeping one free for the special.
+            int available = this.projectiles.AvailableCount - (special != null ? 1 : 0);
+            amount = available >= amount ? amount : available;
             Projectile projectile;
 
             for (int i = 1; i <= amount + 1; i++)
@@ -240,7 +244,7 @@ namespace PyroManic
                 {
                     // The velocity is measured in pixels per millisecond, so 0.2 moves the string
                     // 200 pixels per second.
-                    projectile.Position = new Vector2(projectile.Position.X, projectile.Position.Y + (this.velocity * gameTime.ElapsedGameTime.Milliseconds));
+                    projectile.Position = new Vector2(projectile.Position.X, projectile.Position.Y + (this.velocity * (float)gameTime.ElapsedGameTime.TotalMilliseconds));
                 }
 
                 projectile.Update(gameTime);

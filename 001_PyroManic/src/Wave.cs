@@ -525,7 +525,7 @@ namespace PyroManic {
                             // Waves using the medal bar show no end sprite and play no end sounds.
                             if(!soundPlayed)
                             {
-                                if(perfectConditionsMet)
+                                if(endState == WaveEndState.Success && perfectConditionsMet)
                                     perfectSound.Play();
                                 clashSound.Play();
                                 soundPlayed = true;

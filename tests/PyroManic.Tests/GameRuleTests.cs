@@ -110,6 +110,10 @@ namespace PyroManic.Tests
                 column.FirePlayer(flame, null);
                 Assert.True(column.IsEmpty);
                 Assert.Equal(3, player.Streak);
+
+                // A string as long as the pool holds still keeps room for its special on top.
+                column = Loaded(ProjectileType.Black, 10, ProjectileType.Meteor);
+                Assert.Equal(ProjectileType.Meteor, column.HighestProjectile.Type);
             }
         }
 

@@ -67,6 +67,14 @@ namespace PyroManic.Tests
         }
 
         /// <summary>
+        /// Sets a private field of one of the game's objects, declared on its type or the type given.
+        /// </summary>
+        public static void SetField(object o, string name, object value, Type declaringType = null)
+        {
+            (declaringType ?? o.GetType()).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
+        }
+
+        /// <summary>
         /// Runs until a screen of that type is active on the stack, at most the seconds given.
         /// </summary>
         public T RunUntil<T>(double seconds = 10) where T : XNScreen

@@ -1,6 +1,8 @@
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using XNVision;
 using Xunit;
@@ -64,6 +66,14 @@ namespace PyroManic.Tests
                 Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.One]);
                 h.RunUntil<MainMenuScreen>();
                 Harness.Press(menu, Buttons.A);
+
+                // The menu background may finish its logo switch in the frame that removes it.
+                MainMenuBackgroundScreen background = h.Manager.GetScreens().OfType<MainMenuBackgroundScreen>().Single();
+                Harness.SetField(background, "switching", true);
+                Harness.SetField(background, "cogTween", 0.99f);
+                Harness.SetField(background, "transitionPosition", 0.99f, typeof(XNScreen));
+                h.Run(0.05);
+                Assert.DoesNotContain(background, h.Manager.GetScreens());
                 h.RunUntil<GameplayScreen>();
                 Assert.Equal(new[] { typeof(BackgroundScreen), typeof(GameplayScreen) },
                     h.Manager.GetScreens().Select(s => s.GetType()));
@@ -100,6 +110,13 @@ namespace PyroManic.Tests
                 Assert.Equal(1, gameplay.player.Streak);
                 Assert.True(gameplay.player.Score > 0);
 
+                // A full GiggaBeam bar taken below empty goes back to idle at its normal size.
+                GiggaBeamBar bar = gameplay.player.GiggaBeamBar;
+                bar.Energy = 100;
+                bar.Energy -= 125;
+                Assert.Equal(0, bar.Energy);
+                Assert.Equal(Vector2.One, Harness.Field<XNAnimatedSprite>(bar, "energy").Scale);
+
                 // The normal wave lasts 30 seconds, then ends over three; the test keeps the
                 // columns clear meanwhile, as a player would.
                 h.RunUntil(() =>
@@ -132,6 +149,9 @@ namespace PyroManic.Tests
                 Harness.Press(h.RunUntil<MessageBoxScreen>(), Buttons.A);
                 h.RunUntil<MainMenuScreen>();
                 Assert.DoesNotContain(h.Manager.GetScreens(), s => s is GameplayScreen);
+
+                // The game unloaded takes its medal handler off MedalBar's static event.
+                Assert.Null(typeof(MedalBar).GetField("MedalUp", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
             }
         }
 
@@ -224,6 +244,7 @@ namespace PyroManic.Tests
                 ObjectiveMenuScreen objective = h.RunUntil<ObjectiveMenuScreen>();
                 Harness.Press(objective, Buttons.A);
                 h.RunUntil(() => h.Manager.GetScreens().Last() is MainMenuScreen, 2);
+                Assert.True(Harness.Field<Texture2D>(objective, "texture").IsDisposed);
             }
         }
 
