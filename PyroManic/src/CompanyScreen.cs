@@ -87,7 +87,7 @@ namespace PyroManic
                     // this screen.
                     ScreenManager.Game.ResetElapsedTime();
                     LoadingScreen.Load(ScreenManager, false, null,
-                        new MainMenuBackgroundScreen(), (new MainMenuScreen()) as XNScreen);
+                        new MainMenuBackgroundScreen(), new MainMenuScreen());
                 }
             }
         }
@@ -104,11 +104,9 @@ namespace PyroManic
             // Fade the popup alpha during transitions.
             byte alpha = TransitionAlpha;
 
-            // The clamp range is 0 to 0, so the background is always drawn black.
-            var colour = (byte) MathHelper.Clamp(alpha, 0, 0);
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
-            spriteBatch.Draw(background, backgroundRectangle, new Color(colour, colour, colour));
+            spriteBatch.Draw(background, backgroundRectangle, Color.Black);
 
             // Fades the logo in and out with the screen transition.
             logo.Colour = new Color(alpha, alpha, alpha);

@@ -392,7 +392,7 @@ namespace PyroManic {
                         time.Colour = new Color(100, 100, 100);
 
                         // Work out whether medal earned
-                        medalAwarded = totalScore >= 100000 ? true : false;
+                        medalAwarded = totalScore >= 100000;
 
                         // If medal is earned create medal to animate.
                         // Set alpha values to zero for fade in on entry
@@ -401,7 +401,6 @@ namespace PyroManic {
                             medal.Position = medalBox.Position;
                             // Alpha starts at zero so state 5 can fade the medal in.
                             medal.Colour = new Color(medal.Colour, 0);
-                            medalAwarded = true;
                         }
 
                         state++;

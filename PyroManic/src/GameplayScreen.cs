@@ -129,7 +129,7 @@ namespace PyroManic
             // again.
             MedalBar.MedalUp += new MedalUpDelegate(OnMedalUp);
             player = new Player(ControllingPlayer.Value, content, barrier, giggaBeamBar, medalBar);
-            score           = new XNText(ScreenManager.Font2, "", barrier.Sprite.Position, 0f, new Vector2(1.5f, 1.5f), new Color(Color.OrangeRed, (byte)100), XNTextAlignment.Centered);
+            score           = new XNText(ScreenManager.Font2, "", barrier.Sprite.Position, 0f, new Vector2(1.5f, 1.5f), new Color(Color.OrangeRed, 100), XNTextAlignment.Centered);
             streak          = new XNText(ScreenManager.Font2, "", new Vector2(Width / 2, Height / 2 - 100), 0f, new Vector2(4f), new Color(1f, 1f, 1f, 0.2f), XNTextAlignment.Centered);
             multiplier      = new XNText(ScreenManager.Font2, "x", new Vector2(Width / 2, Height / 3 - 50), 0f, new Vector2(2f), new Color(Color.OrangeRed, 0.3f), XNTextAlignment.Centered);
             scorePadlock    = new XNAnimatedSprite();
@@ -377,8 +377,8 @@ namespace PyroManic
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             // Identity translations are used when no shake is running.
-            Matrix bgShake = Matrix.CreateTranslation(new Vector3(0));
-            Matrix fgShake = Matrix.CreateTranslation(new Vector3(0));
+            Matrix bgShake = Matrix.Identity;
+            Matrix fgShake = Matrix.Identity;
             if (shakeBG)
                 bgShake = Matrix.CreateTranslation(new Vector3((float)(XNMath.Random.NextDouble() * shakeBGAmount * 2 - shakeBGAmount), (float)(XNMath.Random.NextDouble() * shakeBGAmount * 2 - shakeBGAmount), 0));
 

@@ -150,13 +150,13 @@ namespace PyroManic
             {
                 // Medal slots follow on-screen rows, not score indexes: row i on page p shows
                 // score p*10+i, so page 2 row 3 is score 23.
-                int index = ((int)scorePage * 10) + i;
+                int index = (scorePage * 10) + i;
                 if (index < count && scores[index].Score >= 100000)
                 {
                     // A slot is only re-initialised when its row reaches 100000 points, so a row
                     // below that keeps the last medal state; Draw repeats the points check before
                     // drawing it.
-                    medal[i].Initialise(100000, (int)scores[index].Score);
+                    medal[i].Initialise(100000, scores[index].Score);
                     medal[i].Scale = new Vector2(0.2f);
                 }
             }
@@ -255,7 +255,7 @@ namespace PyroManic
                 {
                     // Integer page of the found index, e.g. index 37 gives page 3, showing ranks
                     // 31 to 40.
-                    scorePage = (int)Math.Floor((float)index / 10.0f);
+                    scorePage = (int)Math.Floor(index / 10.0f);
                     Rebuild();
 
                     findScorePage = false;
@@ -314,7 +314,7 @@ namespace PyroManic
 
             for (int i = 0; i < 10; i++)
             {
-                int index = ((int)scorePage * 10) + i;
+                int index = (scorePage * 10) + i;
 
                 rank.Text = (index + 1).ToString() + ".";
                 rank.Position = new Vector2(ScreenManager.SafeArea.Left + 140, ScreenManager.SafeArea.Top + 150 + (i * 45));

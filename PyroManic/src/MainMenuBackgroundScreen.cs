@@ -214,7 +214,7 @@ namespace PyroManic
             Color clr = new Color(TransitionAlpha, TransitionAlpha, TransitionAlpha, TransitionAlpha);
 
             //perform a shake?
-            Matrix trans = Matrix.CreateTranslation(new Vector3(0, 0, 0));
+            Matrix trans = Matrix.Identity;
             // The shake offset is uniform within ±3 pixels on each axis, picked fresh each frame.
             if (shake)
                 trans = Matrix.CreateTranslation(new Vector3((float)(XNMath.Random.NextDouble() * 6 - 3), (float)(XNMath.Random.NextDouble() * 6 - 3), 0));

@@ -47,7 +47,7 @@ namespace PyroManic
         {
             // The level is clamped to between 1 and 10 so that it always picks one of the ten
             // loaded textures.
-            this.level = (int)MathHelper.Clamp(level, 1, 10);
+            this.level = MathHelper.Clamp(level, 1, 10);
             // The textures list is static, so Medal.Initialise(ContentManager) must have been
             // called before any medal is initialised.
             this.Animations[0].Initialise(Medal.textures[this.level - 1], new Vector2(260, 112), "Idle", 0.1f, XNAnimationDirection.RIGHT, true);
@@ -82,7 +82,7 @@ namespace PyroManic
 
             // A score below the first threshold still shows the level 1 medal, because of the
             // clamp.
-            this.level = (int)MathHelper.Clamp(level, 1, 10);
+            this.level = MathHelper.Clamp(level, 1, 10);
             this.Animations[0].Initialise(Medal.textures[this.level - 1], new Vector2(260, 112), "Idle", 0.1f, XNAnimationDirection.RIGHT, true);
             this.SetAnimation(0);
             this.Play();

@@ -126,7 +126,7 @@ namespace PyroManic
 
             // Darken down any other screens that were drawn beneath the popup.
             ScreenManager.FadeBackBufferToBlack(
-                (int)MathHelper.Min(TransitionAlpha, 200));
+                MathHelper.Min(TransitionAlpha, 200));
 
             // Center the message text in the viewport.
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;

@@ -25,22 +25,22 @@ namespace PyroManic
         {
             // Emit angles span about 6.1 to 6.46 radians, close to a full circle; with zero speed
             // and acceleration the particles stay where they are emitted.
-            this.minAngle = (float)6.1f;
-            this.maxAngle = (float)6.46f;
-            this.minInitialSpeed = (float)(0);
-            this.maxInitialSpeed = (float)0;
-            this.minAcceleration = (float)0;
-            this.maxAcceleration = (float)0;
+            this.minAngle = 6.1f;
+            this.maxAngle = 6.46f;
+            this.minInitialSpeed = 0;
+            this.maxInitialSpeed = 0;
+            this.minAcceleration = 0;
+            this.maxAcceleration = 0;
             // The minimum lifetime here is larger than the maximum.
-            this.minLifetime = (float)0.5f;
-            this.maxLifetime = (float)0.2f;
-            this.minScale = (float)4f;
-            this.maxScale = (float)4f;
-            this.minNumParticles = (int)5;
-            this.maxNumParticles = (int)5;
-            // Spin limits are plus or minus about a quarter of pi radians per second.
-            this.minRotationSpeed = (float)-0.785398102;
-            this.maxRotationSpeed = (float)0.785398102;
+            this.minLifetime = 0.5f;
+            this.maxLifetime = 0.2f;
+            this.minScale = 4f;
+            this.maxScale = 4f;
+            this.minNumParticles = 5;
+            this.maxNumParticles = 5;
+            // Spin limits are plus or minus a quarter of pi radians per second.
+            this.minRotationSpeed = -MathHelper.PiOver4;
+            this.maxRotationSpeed = MathHelper.PiOver4;
         }
     }
 }

@@ -112,7 +112,7 @@ namespace PyroManic
         {
             // Darkening is capped at 175, lighter than the message box's 200. The menu is then
             // drawn on top.
-            ScreenManager.FadeBackBufferToBlack((int)MathHelper.Min(TransitionAlpha, 175));
+            ScreenManager.FadeBackBufferToBlack(MathHelper.Min(TransitionAlpha, 175));
 
             base.Draw(gameTime);
         }

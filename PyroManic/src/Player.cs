@@ -79,13 +79,13 @@ namespace PyroManic
         /// </summary>
         public void LoadContent()
         {
-            base.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Player/Player"), new Vector2(192, 192), "normal", .05f, 0, true));
-            base.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Player/PlayerEnhanced"), new Vector2(192, 192), "enhanced", .05f, 0, true));
+            base.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Player/Player"), new Vector2(192, 192), "normal", .05f, XNAnimationDirection.RIGHT, true));
+            base.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Player/PlayerEnhanced"), new Vector2(192, 192), "enhanced", .05f, XNAnimationDirection.RIGHT, true));
             base.SetAnimation((int)PlayerAnimations.NORMAL);
             base.Play();
 
             this.smoke = new XNAnimatedSprite();
-            this.smoke.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Player/Player_Smoke"), new Vector2(192, 192), "Idle", .05f, 0, true));
+            this.smoke.AddAnimation(new XNAnimation(content.Load<Texture2D>("Sprites/Player/Player_Smoke"), new Vector2(192, 192), "Idle", .05f, XNAnimationDirection.RIGHT, true));
             this.smoke.SetAnimation(0);
             this.smoke.Play();
 
@@ -259,7 +259,7 @@ namespace PyroManic
             // Update the shockwave
             if (shockwaveActive)
             {
-                shockwave.Colour = new Color(shockwave.Colour, (byte)MathHelper.Max((float)shockwave.Colour.A - 0.2f * (float)gameTime.ElapsedGameTime.TotalMilliseconds, 0));
+                shockwave.Colour = new Color(shockwave.Colour, (byte)MathHelper.Max(shockwave.Colour.A - 0.2f * (float)gameTime.ElapsedGameTime.TotalMilliseconds, 0));
                 shockwave.Scale = new Vector2(shockwave.Scale.X + 12 * (float)gameTime.ElapsedGameTime.TotalSeconds);
 
                 // Once it fades out, end the shockwave
@@ -446,7 +446,7 @@ namespace PyroManic
                 Vector2 projectilePos = new Vector2(Position.X, Position.Y - 73);
 
                 // Setup the projectile type
-                if ((int)type == (int)PlayerProjectileType.Flame || type == PlayerProjectileType.GiggaBeam)
+                if (type == PlayerProjectileType.Flame || type == PlayerProjectileType.GiggaBeam)
                 {
                     // Can't do anything if already firing this type
                     if (projectile.Active)
@@ -462,7 +462,7 @@ namespace PyroManic
                         projectile.Initialise((PlayerProjectileType)type);
                     }
 
-                    if ((int)type == (int)PlayerProjectileType.Flame)
+                    if (type == PlayerProjectileType.Flame)
                     {
                         fireSpew.AddParticles(projectilePos, Color.Magenta, Color.DeepSkyBlue);
                     }

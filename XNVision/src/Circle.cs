@@ -17,7 +17,7 @@ namespace XNVision
         {
             // Clamping the centre to the rectangle gives its nearest point, e.g. centre (10,5) and
             // a rectangle spanning x 0..4 give (4,5), a distance of 6.
-            Vector2 closestPoint = new Vector2(MathHelper.Clamp(Center.X, (float)rectangle.Left, (float)rectangle.Right), MathHelper.Clamp(Center.Y, (float)rectangle.Top, (float)rectangle.Bottom));
+            Vector2 closestPoint = new Vector2(MathHelper.Clamp(Center.X, rectangle.Left, rectangle.Right), MathHelper.Clamp(Center.Y, rectangle.Top, rectangle.Bottom));
             Vector2 offset = Center - closestPoint;
             // Squared lengths are compared so no square root is taken.
             float distanceSquared = offset.LengthSquared();
