@@ -468,9 +468,7 @@ namespace PyroManic {
 
             base.Draw(gameTime);
 
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             SpriteBatch batch = ScreenManager.SpriteBatch;
-            byte fade = TransitionAlpha;
 
             batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 

@@ -131,20 +131,11 @@ namespace PyroManic
             // Center the message text in the viewport.
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
-            Vector2 textSize = ScreenManager.Font1.MeasureString(message.Text) * message.Scale;
             
             // Both texts are placed from the current viewport each frame. For example, 1280x720
             // puts the message at (640,360) and the prompt 100 pixels lower at (640,460).
             message.Position = viewportSize / 2;
             usage.Position = new Vector2(message.Position.X, message.Position.Y + 100);
-
-            // The background includes a border somewhat larger than the text itself.
-            Rectangle backgroundRectangle = new Rectangle((int)message.Position.X - (int)textSize.X / 2 - 32,
-                                                          (int)message.Position.Y - (int)textSize.Y / 2 - 16,
-                                                          (int)textSize.X + 64, (int)textSize.Y + 32);
-
-            // Fade the popup alpha during transitions.
-            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
             // Draw the message box text.
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);

@@ -706,8 +706,7 @@ namespace PyroManic
         {
             if (applyBonuses)
             {
-                int a = amount + this.streak;
-                amount = a * multiplier;
+                amount = (amount + this.streak) * multiplier;
             }
 
             this.score += amount;

@@ -643,12 +643,6 @@ namespace PyroManic {
         /// <param name="batch"></param>
         public virtual void Draw(GameTime gameTime, SpriteBatch batch)
         {
-            Viewport viewPort = screenManager.GraphicsDevice.Viewport;
-            int gameScreenWidth = viewPort.Width;
-            int gameScreenHeight = screenManager.GraphicsDevice.Viewport.Height;
-
-            int midHeight = gameScreenWidth / 5;
-
             Column.DrawAll(gameTime, batch);
 
             if (state == WaveState.Active || state == WaveState.Ending)
