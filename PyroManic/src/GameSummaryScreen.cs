@@ -235,7 +235,7 @@ namespace PyroManic {
                 if (localPlayer) {
                     // The total passed here is the counted total, not the raw game score. The
                     // handle is kept so the new entry can be highlighted.
-                    XNHighscore h = XNHighscoreManager.Global.SetNewScore(
+                    XNHighscore highScore = XNHighscoreManager.Global.SetNewScore(
                         (PlayerIndex)ControllingPlayer, totalScore,
                         (int)player.SurvivalTime.TotalSeconds);
 
@@ -250,7 +250,7 @@ namespace PyroManic {
                     HighScoresMenuScreen highScoresScreen = new HighScoresMenuScreen();
 
                     ScreenManager.AddScreen(highScoresScreen, ControllingPlayer);
-                    highScoresScreen.HighlightScore(h);
+                    highScoresScreen.HighlightScore(highScore);
                 }
                 else {
                     LoadingScreen.Load(ScreenManager, false, null,

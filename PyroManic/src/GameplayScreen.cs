@@ -154,14 +154,14 @@ namespace PyroManic
             Column.Initialise(player, content, hudSafeArea, shockwaveEffect);
             // Nine columns 103 apart are centred on half the viewport width: at 1280 wide, startX
             // is 640 - 412 = 228 and column 4 sits at 228 + 412 - 48 = 592.
-            float trackWidth = ScreenManager.Game.GraphicsDevice.Viewport.Width / 2;
-            float width = 103;
-            float startX = trackWidth - width * 4;
+            float trackCenter = ScreenManager.Game.GraphicsDevice.Viewport.Width / 2;
+            float columnSpacing = 103;
+            float startX = trackCenter - columnSpacing * 4;
             for (int i = 0; i < 9; i++)
             {
                 // The Column constructor result is not kept here; column 4 is read back through
                 // Column.Columns below.
-                new Column(new Vector2(96, hudSafeArea.Bottom - track.Height), new Vector2(startX + (i * width) - 48, 0));
+                new Column(new Vector2(96, hudSafeArea.Bottom - track.Height), new Vector2(startX + (i * columnSpacing) - 48, 0));
             }
 
             Wave.Initialise(player, track, giggaBeamBar, medalBar, base.ScreenManager, content, hudSafeArea);

@@ -68,7 +68,7 @@ namespace PyroManic
         {
             this.bar = new XNAnimatedSprite();
             this.bar.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/EnergyBar/EnergyBar"), new Vector2(110, 500), "Idle", 0.05f, XNAnimationDirection.RIGHT, true));
-            this.bar.SetAnimation((int)BombBarAnimation.IDLE);
+            this.bar.SetAnimation((int)GiggaBeamBarAnimation.IDLE);
             this.bar.Play();
             // The needle sits 200 pixels below the bar's origin. The Position setter repeats this
             // same offset and must be kept in step with it.
@@ -83,7 +83,7 @@ namespace PyroManic
             // setter crops both using those dimensions.
             this.energy.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/EnergyBar/Energy"), new Vector2(100, 334), "Idle", 0.05f, XNAnimationDirection.RIGHT, true));
             this.energy.AddAnimation(new XNAnimation(this.content.Load<Texture2D>("Sprites/EnergyBar/EnergyFull"), new Vector2(100, 334), "Idle", 0.05f, XNAnimationDirection.RIGHT, true));
-            this.energy.SetAnimation((int)BombBarAnimation.IDLE);
+            this.energy.SetAnimation((int)GiggaBeamBarAnimation.IDLE);
             this.energy.Play();
             // Energy is set to zero here so that the initial crop and needle angle are applied.
             // This relies on the sound being loaded afterwards, which is safe only because the
@@ -143,7 +143,7 @@ namespace PyroManic
                     // the bar crosses into full, not again while it stays at 100.
                     if (this.energyAmount < 100)
                     {
-                        this.energy.SetAnimation((int)BombBarAnimation.FULL);
+                        this.energy.SetAnimation((int)GiggaBeamBarAnimation.FULL);
                         this.energy.Play();
                         this.energy.Scale = new Vector2(1.4f, 1.08f);
                         this.sound.Play();
@@ -158,7 +158,7 @@ namespace PyroManic
                     // comparison works because the full state always stores 100 exactly.
                     if (this.energyAmount == 100)
                     {
-                        this.energy.SetAnimation((int)BombBarAnimation.IDLE);
+                        this.energy.SetAnimation((int)GiggaBeamBarAnimation.IDLE);
                         this.energy.Play();
                         this.energy.Scale = new Vector2(1);
                     }
@@ -180,7 +180,7 @@ namespace PyroManic
         /// <summary>
         /// Gets and adjusts animations for the bar.
         /// </summary>
-        private enum BombBarAnimation
+        private enum GiggaBeamBarAnimation
         {
             /// <summary>
             /// The idle animation.

@@ -124,14 +124,14 @@ namespace PyroManic
                 //tween the rotation on the cogs
                 float quadratic = (float)Math.Pow(cogTween, 2);
 
-                float s = cogRotation;
+                float rotation = cogRotation;
                 // Eased by the square of progress, so halfway through the switch the cogs have
                 // turned a quarter of π. The full switch adds π, and the two cogs turn in opposite
                 // directions.
-                s += quadratic * MathHelper.Pi;
+                rotation += quadratic * MathHelper.Pi;
 
-                cogL.Rotation = s;
-                cogS.Rotation = -s;
+                cogL.Rotation = rotation;
+                cogS.Rotation = -rotation;
 
                 // The clamp above guarantees cogTween reaches exactly 1.
                 if (cogTween == 1)

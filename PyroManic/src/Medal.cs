@@ -62,15 +62,15 @@ namespace PyroManic
         /// <param name="score">The score earned.</param>
         public void Initialise(int baseScore, int score)
         {
-            int multiplier = baseScore;
+            int scorePerMedal = baseScore;
             int total = 0;
             int level = 0;
             // The thresholds grow by one base amount each level, so the totals are cumulative.
             // With a base of 100, the levels fall at 100, 300, 600 and so on.
             while (total < score)
             {
-                total += multiplier;
-                multiplier += baseScore;
+                total += scorePerMedal;
+                scorePerMedal += baseScore;
 
                 // The level is counted only if the total has been fully reached. For example, with
                 // a base of 100 and a score of 350, the level is 2.

@@ -36,12 +36,12 @@ namespace PyroManic
         /// <summary>
         /// The left cog for the bar.
         /// </summary>
-        private XNSprite cogl;
+        private XNSprite cogL;
 
         /// <summary>
         /// The right cog for the bar.
         /// </summary>
-        private XNSprite cogr;
+        private XNSprite cogR;
 
         /// <summary>
         /// The track or base of the bar.
@@ -126,8 +126,8 @@ namespace PyroManic
             this.bar.Play();
 
             this.track = new XNSprite(this.content.Load<Texture2D>("Sprites/DropBar/DropBar_Stick"), Vector2.Zero);
-            this.cogl = new XNSprite(this.content.Load<Texture2D>("Sprites/DropBar/DropBar_Cog"), Vector2.Zero);
-            this.cogr = new XNSprite(this.content.Load<Texture2D>("Sprites/DropBar/DropBar_Cog"), Vector2.Zero);
+            this.cogL = new XNSprite(this.content.Load<Texture2D>("Sprites/DropBar/DropBar_Cog"), Vector2.Zero);
+            this.cogR = new XNSprite(this.content.Load<Texture2D>("Sprites/DropBar/DropBar_Cog"), Vector2.Zero);
             this.sound = content.Load<SoundEffect>("Sounds/MedalUp");
             this.cogSparksL = new ParticleWheelSparks(this.content.Load<Texture2D>("Particles/explosion"), 1);
             this.cogSparksR = new ParticleWheelSparks(this.content.Load<Texture2D>("Particles/explosion"), 1);
@@ -142,8 +142,8 @@ namespace PyroManic
         {
             // The sparks are emitted on every update, whatever the score. The left and right cogs
             // use mirrored angle ranges.
-            this.cogSparksL.AddParticles(this.cogl.Position, Color.White, Color.White, MathHelper.Pi, 3.3f);
-            this.cogSparksR.AddParticles(this.cogr.Position, Color.White, Color.White, 2.9f, MathHelper.Pi);
+            this.cogSparksL.AddParticles(this.cogL.Position, Color.White, Color.White, MathHelper.Pi, 3.3f);
+            this.cogSparksR.AddParticles(this.cogR.Position, Color.White, Color.White, 2.9f, MathHelper.Pi);
             this.cogSparksL.Update(gameTime);
             this.cogSparksR.Update(gameTime);
         }
@@ -218,17 +218,17 @@ namespace PyroManic
             this.medal.Position = new Vector2(this.bar.Position.X, this.bar.Position.Y + 85); 
             // The cogs sit on either side of the track at the bar's height. Both use the left
             // cog's width, since the two share one texture.
-            this.cogl.Position = new Vector2(this.track.Position.X - (this.cogl.Width / 2) - 6, this.bar.Position.Y + (this.bar.Height / 2) - 28);
-            this.cogr.Position = new Vector2(this.track.Position.X + (this.cogl.Width / 2) + 6, this.bar.Position.Y + (this.bar.Height / 2) - 28);
-            this.cogl.Rotation -= 0.2f;
-            this.cogr.Rotation += 0.2f;
+            this.cogL.Position = new Vector2(this.track.Position.X - (this.cogL.Width / 2) - 6, this.bar.Position.Y + (this.bar.Height / 2) - 28);
+            this.cogR.Position = new Vector2(this.track.Position.X + (this.cogL.Width / 2) + 6, this.bar.Position.Y + (this.bar.Height / 2) - 28);
+            this.cogL.Rotation -= 0.2f;
+            this.cogR.Rotation += 0.2f;
         }
 
         public void Draw(GameTime gameTime, SpriteBatch batch)
         {
             this.track.Draw(batch);
-            this.cogl.Draw(batch);
-            this.cogr.Draw(batch);
+            this.cogL.Draw(batch);
+            this.cogR.Draw(batch);
             this.bar.Draw(gameTime, batch);
 
             // No medal is drawn before the first level-up, because until then it has no texture.

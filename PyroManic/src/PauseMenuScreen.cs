@@ -35,21 +35,21 @@ namespace PyroManic
         /// </summary>
         public override void Initialise()
         {
-            MenuEntry ContinueGameMenuEntry = new MenuEntry("Continue", this);
+            MenuEntry continueGameMenuEntry = new MenuEntry("Continue", this);
             MenuEntry restartGameMenuEntry = new MenuEntry("Restart", this);
             MenuEntry quitGameMenuEntry = new MenuEntry("Quit", this);
 
-            ContinueGameMenuEntry.Scale = new Vector2(0.7f);
+            continueGameMenuEntry.Scale = new Vector2(0.7f);
             restartGameMenuEntry.Scale = new Vector2(0.7f);
             quitGameMenuEntry.Scale = new Vector2(0.7f);
 
             // Continue reuses the cancel path, so it behaves exactly like pressing back: it plays
             // the exit sound and closes the menu.
-            ContinueGameMenuEntry.Selected += OnCancel;
+            continueGameMenuEntry.Selected += OnCancel;
             restartGameMenuEntry.Selected += RestartMenuEntrySelected;
             quitGameMenuEntry.Selected += QuitMenuEntrySelected;
 
-            MenuEntries.Add(ContinueGameMenuEntry);
+            MenuEntries.Add(continueGameMenuEntry);
             MenuEntries.Add(restartGameMenuEntry);
             MenuEntries.Add(quitGameMenuEntry);
 

@@ -37,8 +37,8 @@ namespace PyroManic
         private ButtonState dualTriggers;
         private ButtonState buttonRT;
         private XNAnimatedSprite smoke;
-        private XNSprite wheell;
-        private XNSprite wheelr;
+        private XNSprite wheelL;
+        private XNSprite wheelR;
         private XNSprite light;
         private int streak;
         private int longestStreak;
@@ -89,8 +89,8 @@ namespace PyroManic
             this.smoke.SetAnimation(0);
             this.smoke.Play();
 
-            this.wheell = new XNSprite(content.Load<Texture2D>("Sprites/Player/Player_Wheel"));
-            this.wheelr = new XNSprite(content.Load<Texture2D>("Sprites/Player/Player_Wheel"));
+            this.wheelL = new XNSprite(content.Load<Texture2D>("Sprites/Player/Player_Wheel"));
+            this.wheelR = new XNSprite(content.Load<Texture2D>("Sprites/Player/Player_Wheel"));
             this.light = new XNSprite(content.Load<Texture2D>("Sprites/Player/Highlight"));
             this.light.Colour = new Color(1.0f, 1.0f, 1.0f, 0.3f);
 
@@ -127,10 +127,10 @@ namespace PyroManic
                 tween -= 0.7f * (float)gameTime.ElapsedGameTime.TotalSeconds;
                 tween = MathHelper.Max(tween, 0);
 
-                float c0 = (float)Math.Pow(tween, 2);
+                float quadratic = (float)Math.Pow(tween, 2);
 
                 Vector2 pos = new Vector2(Column.Columns[4].Center.X, 585);
-                pos.Y += c0 * 200;
+                pos.Y += quadratic * 200;
 
                 this.Position = pos;
 
@@ -149,8 +149,8 @@ namespace PyroManic
                 if (direction < 0)
                 {
                     // Turn faster when we're moving faster
-                    wheell.Rotation -= 0.01f * milliseconds; 
-                    wheelr.Rotation -= 0.01f * milliseconds;
+                    wheelL.Rotation -= 0.01f * milliseconds; 
+                    wheelR.Rotation -= 0.01f * milliseconds;
                     this.Position = new Vector2(Position.X - moveSpeed * milliseconds, Position.Y);
 
                     // Check if we're changing columns
@@ -172,19 +172,19 @@ namespace PyroManic
                     }
 
                     // Emit some sparks
-                    wheelSparks.AddParticles(wheelr.Position, Color.Yellow, Color.White, -4.7f, -5.5f);
+                    wheelSparks.AddParticles(wheelR.Position, Color.Yellow, Color.White, -4.7f, -5.5f);
 
                     if (moveSpeed > 1.3f)
                     {
-                        wheelSparksLarge.AddParticles(wheelr.Position, Color.Yellow, Color.OrangeRed, -4.7f, -5.5f);
+                        wheelSparksLarge.AddParticles(wheelR.Position, Color.Yellow, Color.OrangeRed, -4.7f, -5.5f);
                     }
                 }
                 // Or right?
                 else
                 {
                     // Turn faster when we're moving faster
-                    wheell.Rotation += 0.01f * milliseconds;
-                    wheelr.Rotation += 0.01f * milliseconds;
+                    wheelL.Rotation += 0.01f * milliseconds;
+                    wheelR.Rotation += 0.01f * milliseconds;
                     this.Position = new Vector2(Position.X + moveSpeed * milliseconds, Position.Y);
 
                     // Check if we're changing columns
@@ -206,11 +206,11 @@ namespace PyroManic
                     }
 
                     // Emit some sparks
-                    wheelSparks.AddParticles(wheell.Position, Color.Yellow, Color.White, -0.78f, -1.5f);
+                    wheelSparks.AddParticles(wheelL.Position, Color.Yellow, Color.White, -0.78f, -1.5f);
 
                     if (moveSpeed > 1.3f)
                     {
-                        wheelSparksLarge.AddParticles(wheell.Position, Color.Yellow, Color.OrangeRed, -0.78f, -1.5f);
+                        wheelSparksLarge.AddParticles(wheelL.Position, Color.Yellow, Color.OrangeRed, -0.78f, -1.5f);
                     }
                 }
             }
@@ -749,8 +749,8 @@ namespace PyroManic
             }
 
             base.Draw(gameTime, batch);
-            wheell.Draw(batch);
-            wheelr.Draw(batch);
+            wheelL.Draw(batch);
+            wheelR.Draw(batch);
             smoke.Draw(gameTime, batch);
 
             if (shockwaveActive)
@@ -822,8 +822,8 @@ namespace PyroManic
             set 
             { 
                 base.Position = value;
-                wheell.Position = new Vector2(value.X - base.Width / 3, value.Y + 55);
-                wheelr.Position = new Vector2(value.X + base.Width / 3, value.Y + 55);
+                wheelL.Position = new Vector2(value.X - base.Width / 3, value.Y + 55);
+                wheelR.Position = new Vector2(value.X + base.Width / 3, value.Y + 55);
                 smoke.Position = new Vector2(Position.X, Position.Y + 30);
                 light.Position = new Vector2(value.X, value.Y - base.Height / 2 - light.Height / 2 + 20);
             }

@@ -27,7 +27,7 @@ namespace PyroManic
         private int scoreValue;
         private Vector2 velocity;
         private XNParticleSystem trail;
-        private Color colour;
+        private Color trailColour;
         private bool secondChance;
 
         /// <summary>
@@ -58,38 +58,38 @@ namespace PyroManic
             Play(true);
 
             this.type = type;
-            this.colour = Color.White;
+            this.trailColour = Color.White;
             this.scoreValue = 0;
 
             switch (type)
             {
                 case ProjectileType.Red:
-                    colour = new Color(253, 33, 10);
+                    trailColour = new Color(253, 33, 10);
                     scoreValue = 100;
                     break;
 
                 case ProjectileType.Green:
-                    colour = new Color(10, 253, 65);
+                    trailColour = new Color(10, 253, 65);
                     scoreValue = 100;
                     break;
 
                 case ProjectileType.Blue:
-                    colour = new Color(30, 144, 255);
+                    trailColour = new Color(30, 144, 255);
                     scoreValue = 100;
                     break;
 
                 case ProjectileType.Yellow:
-                    colour = new Color(255, 253, 8);
+                    trailColour = new Color(255, 253, 8);
                     scoreValue = 100;
                     break;
 
                 case ProjectileType.Black:
-                    colour = new Color(0, 191, 255);
+                    trailColour = new Color(0, 191, 255);
                     scoreValue = 100;
                     break;
 
                 case ProjectileType.Meteor:
-                    colour = new Color(0, 200, 255);
+                    trailColour = new Color(0, 200, 255);
                     scoreValue = 200;
                     break;
 
@@ -157,7 +157,7 @@ namespace PyroManic
             // Small tokens never emit a trail. Their trail is never updated either.
             if (type != ProjectileType.SmallToken)
             {
-                trail.AddParticles(Position, this.colour);
+                trail.AddParticles(Position, this.trailColour);
                 trail.Update(gameTime);
             }
         }
@@ -209,7 +209,7 @@ namespace PyroManic
 
         public Color TrailColour
         {
-            get { return colour; }
+            get { return trailColour; }
         }
 
         public bool SecondChance

@@ -133,11 +133,11 @@ namespace PyroManic {
                 tween = MathHelper.Max(tween, 0);
                 // Squaring eases the rise: at tween 0.5 the track sits 0.25 * 200 = 50 pixels
                 // below its resting place, at 0 it rests on the safe-area bottom.
-                float alpha = (float)Math.Pow(tween, 2);
+                float quadratic = (float)Math.Pow(tween, 2);
 
                 Vector2 position = new Vector2(safeArea.Center.X,
                     safeArea.Bottom - (Height / 2));
-                position.Y += alpha * 200.0f;
+                position.Y += quadratic * 200.0f;
 
                 Position = position;
 
