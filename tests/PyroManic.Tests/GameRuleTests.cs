@@ -8,7 +8,7 @@ using Xunit;
 namespace PyroManic.Tests
 {
     /// <summary>
-    /// The game's rules the jobs rest on: hits, the barrier, wave rotation, the summary's totals
+    /// The game's rules that play rests on: hits, the barrier, wave rotation, the summary's totals
     /// and medals.
     /// </summary>
     public class GameRuleTests

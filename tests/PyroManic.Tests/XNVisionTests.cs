@@ -10,7 +10,7 @@ using Xunit;
 namespace PyroManic.Tests
 {
     /// <summary>
-    /// The library rules the jobs rest on: pools, animations, particles, input, screens and high
+    /// The library rules that play rests on: pools, animations, particles, input, screens and high
     /// scores.
     /// </summary>
     public class XNVisionTests

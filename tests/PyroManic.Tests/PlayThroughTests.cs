@@ -10,9 +10,9 @@ using Xunit;
 namespace PyroManic.Tests
 {
     /// <summary>
-    /// One test a job of the game, run through Main as Program starts it.
+    /// One test for each thing a player does in the game, run through Main as Program starts it.
     /// </summary>
-    public class JobTests
+    public class PlayThroughTests
     {
         [Fact]
         public void StartLeadsFromTheCompanyScreenToTheMainMenu()
