@@ -32,8 +32,8 @@ namespace PyroManic
             maxScale = 2f;
             minNumParticles = 10;
             maxNumParticles = 10;
-            minRotationSpeed = -MathHelper.Pi / 4.0f;
-            maxRotationSpeed = MathHelper.Pi / 4.0f;
+            minRotationSpeed = -MathHelper.PiOver4;
+            maxRotationSpeed = MathHelper.PiOver4;
         }
 
         protected override void InitializeParticle(XNParticle p, Vector2 where, Color colour)
@@ -64,8 +64,8 @@ namespace PyroManic
             maxScale = 2f;
             minNumParticles = 30;
             maxNumParticles = 50;
-            minRotationSpeed = -MathHelper.Pi / 4.0f;
-            maxRotationSpeed = MathHelper.Pi / 4.0f;
+            minRotationSpeed = -MathHelper.PiOver4;
+            maxRotationSpeed = MathHelper.PiOver4;
         }
 
         protected override void InitializeParticle(XNParticle p, Vector2 where, Color colour)

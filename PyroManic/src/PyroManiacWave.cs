@@ -14,7 +14,7 @@ namespace PyroManic
         private TimeSpan columnFireTime;
 
         public PyroManiacWave()
-            : base(TimeSpan.FromSeconds(15.0D), false, true)
+            : base(TimeSpan.FromSeconds(15), false, true)
         {
             Initialise(ContentManager.Load<Texture2D>("Sprites/Waves/Pyro"), new Vector2(500, 200), "Survive!", "Hint: Use [RT]");
         }
@@ -43,7 +43,7 @@ namespace PyroManic
 
             if (State == WaveState.Active)
             {
-                if (gameTime.TotalGameTime.TotalMilliseconds - columnFireTime.TotalMilliseconds > 2000.0D)
+                if (gameTime.TotalGameTime.TotalMilliseconds - columnFireTime.TotalMilliseconds > 2000)
                 {
                     foreach (Column c in Column.ActiveColumns)
                     {
