@@ -816,7 +816,7 @@ namespace PyroManic
             set { multiplier = value; }
         }
 
-        public Vector2 Position
+        public new Vector2 Position
         {
             get { return base.Position; }
             set 
