@@ -255,7 +255,7 @@ namespace PyroManic
                 {
                     // Integer page of the found index, e.g. index 37 gives page 3, showing ranks
                     // 31 to 40.
-                    scorePage = (int)Math.Floor(index / 10.0f);
+                    scorePage = index / 10;
                     Rebuild();
 
                     findScorePage = false;
